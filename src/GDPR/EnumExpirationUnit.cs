@@ -1,0 +1,14 @@
+namespace Quaretix.InShop.BusinessLayer.GDPR
+{
+  /// <summary>
+  /// Unit of an expiration period.
+  /// </summary>
+  public enum EnumExpirationUnit
+  {
+    UNKNOWN = 0,
+    HOUR,
+    DAY,
+    MONTH,
+    YEAR,
+  }
+}

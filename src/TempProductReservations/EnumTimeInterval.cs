@@ -1,0 +1,12 @@
+namespace Quaretix.InShop.BusinessLayer.TempProductReservations
+{
+  /// <summary>
+  /// Time unit for a reservation.
+  /// </summary>
+  public enum EnumTimeInterval
+  {
+    MINUTE,
+    HOUR,
+    DAY
+  }
+}
