@@ -942,7 +942,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             EnumSaveState iResult = base.GetPropertiesState();
             // Any change in the documents marks the holder as changed.
-            iResult = (this.WriteCollectionToSaveInfos(this._Documents, "Documents") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.CHANGED;
+            iResult = (this.WriteCollectionToSaveInfos(this._Documents, "Documents") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.UPDATED;
             return iResult;
         }
     }

@@ -265,8 +265,10 @@ namespace Quaretix.InShop.BusinessLayer
         MARGINTORECOMMENDEDPRICE = 9,
         COMPONENTDISCOUNT = 10,
         ADDITIONAL = 11,
+        ACTION_DISCOUNT = 12,
+        ACTION_VSTUPNI_CENA = 13,
         /// <summary>
-        /// The surcharge kinds start at 101, separate from the discount range 1 to 11.
+        /// The surcharge kinds start at 101, separate from the discount range 1 to 13.
         /// </summary>
         EXTRAPAY_1 = 101,
         EXTRAPAY_2 = 102,

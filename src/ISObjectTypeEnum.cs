@@ -5,6 +5,7 @@ namespace Quaretix.InShop.BusinessLayer
   /// </summary>
   public enum ISObjectTypeEnum
   {
+    NotDefined = 0,
     ACCOUNT = 1,
     /// <summary>
     /// Each member without a value is one more than the member before it, so ACCOUNTGROUP is 2.

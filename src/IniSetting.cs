@@ -464,9 +464,9 @@ namespace Quaretix.InShop.BusinessLayer
             EnumSaveState iResult = base.GetPropertiesState();
             // The holder counts as changed if any of its three collections reports a change, even
             // when its own fields are unchanged.
-            iResult = (this.WriteCollectionToSaveInfos(this._BasicAttrs, "BasicAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.CHANGED;
-            iResult = (this.WriteCollectionToSaveInfos(this._MerchantAttrs, "MerchantAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.CHANGED;
-            iResult = (this.WriteCollectionToSaveInfos(this._ForcedAttrs, "ForcedAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.CHANGED;
+            iResult = (this.WriteCollectionToSaveInfos(this._BasicAttrs, "BasicAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.UPDATED;
+            iResult = (this.WriteCollectionToSaveInfos(this._MerchantAttrs, "MerchantAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.UPDATED;
+            iResult = (this.WriteCollectionToSaveInfos(this._ForcedAttrs, "ForcedAttrs") == EnumSaveState.UNCHANGED) ? iResult : EnumSaveState.UPDATED;
             return iResult;
         }
 

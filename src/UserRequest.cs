@@ -1283,7 +1283,7 @@ namespace Quaretix.InShop.BusinessLayer
             EnumSaveState res = base.GetPropertiesState();
             res = WriteSinglePropertyToSaveInfos(_PersonalDataHolder, "PersonalDataHolder") == EnumSaveState.UNCHANGED
                 ? res
-                : EnumSaveState.CHANGED;
+                : EnumSaveState.UPDATED;
             return res;
         }
 #endregion
