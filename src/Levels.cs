@@ -1,5 +1,4 @@
 using Quaretix.Debugging;
-using DBEngine.Drivers;
 using Quaretix.Util;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.DynSql;

@@ -1,0 +1,8 @@
+namespace Quaretix.InShop.BusinessLayer.DynSql
+{
+    public enum EnumBindOperator
+    {
+        AND,
+        OR
+    }
+}

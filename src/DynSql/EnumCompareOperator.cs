@@ -1,0 +1,12 @@
+namespace Quaretix.InShop.BusinessLayer.DynSql
+{
+    public enum EnumCompareOperator
+    {
+        EQ,
+        NE,
+        LT,
+        LE,
+        GT,
+        GE
+    }
+}

@@ -1,0 +1,39 @@
+using Quaretix.InShop.DatabaseLayer;
+
+namespace Quaretix.InShop.MicroCore
+{
+    /// <summary>
+    /// The data modules of one BusinessCore, in the groups the business objects name them by.
+    /// </summary>
+    public class MicroCoreModules
+    {
+        public class BasesModules
+        {
+            public BaseModule BaseModule;
+        }
+
+        public class ProductsModules
+        {
+            public BaseModule ProductBase;
+        }
+
+        public class CatalogueModules
+        {
+            public ProductsModules Products = new ProductsModules();
+        }
+
+        public MicroCoreModules(DBEngine dbEngine)
+        {
+            Bases.BaseModule = new BaseModule(dbEngine);
+            Catalogue.Products.ProductBase = new BaseModule(dbEngine);
+        }
+
+        public BasesModules Bases = new BasesModules();
+        public CatalogueModules Catalogue = new CatalogueModules();
+
+        public void WriteError(System.Exception e, int level)
+        {
+            Bases.BaseModule.WriteError(e, level);
+        }
+    }
+}

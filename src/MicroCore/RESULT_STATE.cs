@@ -1,0 +1,9 @@
+namespace Quaretix.InShop.MicroCore
+{
+    public enum RESULT_STATE
+    {
+        OK,
+        NOT_FOUND,
+        ERROR
+    }
+}

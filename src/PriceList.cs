@@ -1,0 +1,69 @@
+using System;
+using Quaretix.InShop.MicroCore;
+
+namespace Quaretix.InShop.BusinessLayer
+{
+    /// <summary>
+    /// A price list of the shop.
+    /// </summary>
+    public class PriceList : BaseBusinessObject
+    {
+        class PriceListAttributes : BaseAttributes
+        {
+            public int IDPriceList = INT_NULL_KEY;
+            public string ExternalID = String.Empty;
+
+            public override int GetPrimaryKey()
+            {
+                return IDPriceList;
+            }
+
+            public override void SetPrimaryKey(int Value)
+            {
+                IDPriceList = Value;
+            }
+        }
+
+        PriceListAttributes _Attributes;
+
+        protected override void CreateAttributes()
+        {
+            if (_Attributes == null) _Attributes = new PriceListAttributes();
+        }
+
+        protected override BaseAttributes Attributes
+        {
+            get { return _Attributes; }
+        }
+
+        public PriceList(BusinessCore inBusinessCore, int PrimaryKey)
+            : base(inBusinessCore, PrimaryKey)
+        {
+        }
+
+        public PriceList(BusinessCore inBusinessCore, ObjectData Data, string Property)
+            : base(inBusinessCore, Data, Property)
+        {
+        }
+
+        internal PriceList(BusinessCore inBusinessCore, string externalID)
+            : base(inBusinessCore)
+        {
+            LoadByForeignKeys(new[] { "ExternalID" }, new object[] { externalID });
+        }
+
+        public int IDPriceList
+        {
+            get { return _Attributes.IDPriceList; }
+        }
+
+        public string ExternalID
+        {
+            get
+            {
+                CheckAttributes();
+                return _Attributes.ExternalID;
+            }
+        }
+    }
+}
