@@ -533,7 +533,8 @@ namespace Quaretix.InShop.BusinessLayer
 				cols.Add(col.Name);
 				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
 			}
-			string sql = "INSERT INTO " + config.Table + " (" + string.Join(", ", cols) + ") VALUES (" + string.Join(", ", cols.Select(c => "@" + c)) + ")";
+			string sql = "INSERT INTO " + config.Table + (cols.Count == 0 ? " DEFAULT VALUES"
+				: " (" + string.Join(", ", cols) + ") VALUES (" + string.Join(", ", cols.Select(c => "@" + c)) + ")");
 			if (identity == null)
 			{
 				Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text, sql, pars.ToArray());

@@ -705,9 +705,8 @@ namespace Quaretix.InShop.BusinessLayer
 						// for this value.
 						case TypeCode.Int32:
 						case TypeCode.Int64:
-							// Int32.MinValue is boxed as an Int32. For an Int64 field,
-							// FieldInfo.SetValue does not widen it, so this case throws
-							// ArgumentException.
+							// Int32.MinValue is boxed as an Int32; FieldInfo.SetValue widens it
+							// for an Int64 field.
 							fInfo.SetValue(Attributes, Int32.MinValue);
 							break;
 						case TypeCode.Int16:
@@ -808,16 +807,12 @@ namespace Quaretix.InShop.BusinessLayer
 			for (int i = 0; i < fNames.Length; i++)
 			{
 				prName = fNames[i].Trim();
-				// The property info is looked up on this object's type, not on PreviousO. Nested
-				// paths therefore depend on the names matching the root type.
-				lastPropInfo = this.GetPropertyInfo(prName);
+				// The property info is looked up on the object reached so far.
+				lastPropInfo = this.GetPropertyInfo(PreviousO, prName);
 				if (i == fNames.Length - 1)
 				{
-					// The last path segment is written on the object reached so far. O is the
-					// previous object, so it is never null at this point, and the assignment only
-					// happens when the path has exactly one segment.
-					if (O == null)
-						SetPInfoValue(lastPropInfo, PreviousO, NewValue, null);
+					// The last path segment is written on the object reached so far.
+					SetPInfoValue(lastPropInfo, PreviousO, NewValue, null);
 
 				}
 				else
@@ -993,9 +988,7 @@ namespace Quaretix.InShop.BusinessLayer
 			for (int i = 0; i < fNames.Length; i++)
 			{
 				prName = fNames[i].Trim();
-				// The untrimmed segment is passed here, so a path like "A. B" looks up " B" and
-				// stops.
-				pInfo = GetPropertyInfoEx(PreviousType, fNames[i]);
+				pInfo = GetPropertyInfoEx(PreviousType, prName);
 
 				if (pInfo == null)
 				{

@@ -47,7 +47,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             DBEngineMod = new DBEngine(connectionString);
             MicroCore = new MicroCoreModules(DBEngineMod);
-            Config = new ConfigCenter(Path.Combine(Path.GetDirectoryName(typeof(BusinessCore).Assembly.Location), CONFIG_FILE_NAME));
+            Config = new ConfigCenter(Path.Combine(Path.GetDirectoryName(new Uri(typeof(BusinessCore).Assembly.CodeBase).LocalPath), CONFIG_FILE_NAME));
             LogModule = new LogModule();
             UserSession = new UserSession();
         }

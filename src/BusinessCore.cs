@@ -424,8 +424,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         /// <summary>
         /// The format is "acc:ID;source:N;user:NAME;pc:NAME". The acc part is present only when
-        /// logged in. Example: "acc:42;source:3;user:jan;exch:1pc:WS1". With ForExchange, "exch:1"
-        /// has no ';' after it, so it runs straight into "pc:".
+        /// logged in. Example: "acc:42;source:3;user:jan;exch:1;pc:WS1".
         /// </summary>
         public string GetDBSessionContext()
         {
@@ -454,6 +453,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (ForExchange)
             {
                 sessionContext.Append("exch:1");
+                sessionContext.Append(';');
             }
 
             sessionContext.Append("pc:" + pcName);

@@ -209,9 +209,7 @@ namespace Quaretix.InShop.BusinessLayer
             get
             {
                 CheckAttributes();
-                // This reads _StateKey directly, not the lazy StateKey property, so it is only set
-                // when the object was built with a key.
-                return _StateKey.StateGroup;
+                return StateKey.StateGroup;
             }
 
         }

@@ -378,6 +378,8 @@ static class Tr
 		if (e <= s) return (null, null);
 		var f = t[s];
 		if (f.K == TK.SysVar) return (f.T.ToUpperInvariant() == "@@IDENTITY" ? "decimal(38,0)" : "int", null);
+		if (e - s == 1 && f.K == TK.Num) return (null, f.T.Contains('.') || f.T.Contains('e') || f.T.Length > 9 ? null : "int");
+		if (e - s == 1 && f.K == TK.Str) return (null, "nvarchar(4000)");
 		if (e - s == 1 && f.IsName) return (null, db.TypeByName(f.T));
 		if (e - s == 3 && t[s + 1].Sym(".") && t[s + 2].IsName) return (null, db.TypeByName(t[s + 2].T));
 		if (f.K != TK.Word || e - s < 3 || !t[s + 1].Sym("(") || Close(t, s + 1) != e - 1) return (null, null);
@@ -399,9 +401,10 @@ static class Tr
 			case "MAX": case "MIN": case "SUM": case "ISNULL": case "COALESCE":
 			{
 				int j = s + 2;
-				if (j + 1 < e && t[j].IsName && (t[j + 1].Sym(",") || t[j + 1].Sym(")"))) return (null, db.TypeByName(t[j].T));
-				if (j + 3 < e && t[j + 1].Sym(".") && t[j + 2].IsName && (t[j + 3].Sym(",") || t[j + 3].Sym(")"))) return (null, db.TypeByName(t[j + 2].T));
-				return (null, null);
+				string ty = null;
+				if (j + 1 < e && t[j].IsName && (t[j + 1].Sym(",") || t[j + 1].Sym(")"))) ty = db.TypeByName(t[j].T);
+				else if (j + 3 < e && t[j + 1].Sym(".") && t[j + 2].IsName && (t[j + 3].Sym(",") || t[j + 3].Sym(")"))) ty = db.TypeByName(t[j + 2].T);
+				return (null, f.Up == "SUM" && ty is "smallint" or "tinyint" ? "int" : ty);
 			}
 		}
 		return (null, null);
