@@ -489,6 +489,17 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		protected virtual void SaveAttrs(bool CheckVersion)
 		{
+			WriteOwnRow();
+		}
+
+		protected virtual Task SaveAttrsAsync(bool CheckVersion)
+		{
+			WriteOwnRow();
+			return Task.FromResult(0);
+		}
+
+		private void WriteOwnRow()
+		{
 			_LastSaveState = _SaveState;
 			switch (_SaveState)
 			{
@@ -498,12 +509,6 @@ namespace Quaretix.InShop.BusinessLayer
 				case EnumSaveState.FORCEDELETED: Delete(); break;
 			}
 			SavedAs(_LastSaveState);
-		}
-
-		protected virtual Task SaveAttrsAsync(bool CheckVersion)
-		{
-			SaveAttrs(CheckVersion);
-			return Task.FromResult(0);
 		}
 
 		private void SavedAs(EnumSaveState state)

@@ -6,9 +6,9 @@ namespace Quaretix.InShop.BusinessLayer
     /// <summary>
     /// A language of the shop.
     /// </summary>
-    public class Language : BaseBusinessObject
+    public class Language : ISObjectBase
     {
-        class LanguageAttributes : BaseAttributes
+        class LanguageAttributes : ISObjectBaseAttributes
         {
             public int IDLanguage = INT_NULL_KEY;
             public string Code = String.Empty;

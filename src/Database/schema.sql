@@ -11,8 +11,20 @@ CREATE TABLE dbo.Account (
 )
 GO
 
+CREATE TABLE dbo.ISObject (
+    intIDISObject int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObjectType int NOT NULL,
+    strUniqueID nvarchar(100) NOT NULL,
+    strExternalID nvarchar(255) NULL,
+    intIDNest int NULL,
+    bitIsDeleted bit NOT NULL DEFAULT 0,
+    bitBuiltIn bit NOT NULL DEFAULT 0
+)
+GO
+
 CREATE TABLE dbo.Language (
     intIDLanguage int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
     strCode nvarchar(10) NOT NULL
 )
 GO

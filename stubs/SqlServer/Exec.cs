@@ -8,8 +8,7 @@ using SQLitePCL;
 namespace SqlServerStandIn;
 
 /// <summary>An argument of a procedure call (RPC parameter or EXEC argument).</summary>
-sealed class Arg
-{
+sealed class Arg {
 	public string Name, RpcName, CallerVar;
 	public object Value;
 	public bool Output, IsDefault;
@@ -19,8 +18,7 @@ sealed class Arg
 }
 
 /// <summary>One result of a SQLite statement.</summary>
-sealed class Res
-{
+sealed class Res {
 	public int N;
 	public string Kw;
 	public string[] Names, Tabs, Origs, Decls;
@@ -29,8 +27,7 @@ sealed class Res
 }
 
 /// <summary>Runs one request (batch, RPC or transaction request) of a session.</summary>
-sealed class Exec
-{
+sealed class Exec {
 	readonly Db db;
 	readonly Session s;
 	readonly Buf w;
@@ -46,14 +43,12 @@ sealed class Exec
 	public Exec(Db db, Session s, Buf w) { this.db = db; this.s = s; this.w = w; }
 	static Dictionary<string, object> Vars() => new(StringComparer.OrdinalIgnoreCase);
 
-	bool NoCount
-	{
+	bool NoCount {
 		get => depth > 0 ? procNoCount : s.NoCount;
 		set { if (depth > 0) procNoCount = value; else s.NoCount = value; }
 	}
 
-	public Tok SysVar(string name) => name.ToUpperInvariant() switch
-	{
+	public Tok SysVar(string name) => name.ToUpperInvariant() switch {
 		"@@IDENTITY" => new Tok(TK.Raw, "last_insert_rowid()"),
 		"@@ROWCOUNT" => new Tok(TK.Num, RowCount.ToString(Conv.Inv)),
 		"@@TRANCOUNT" => new Tok(TK.Num, (db.TxOwner == s.Id ? db.TxDepth : 0).ToString(Conv.Inv)),
@@ -66,19 +61,15 @@ sealed class Exec
 
 	public void RunBatch(string sql) => RunNodes(Parser.Parse(Lexer.Lex(sql)));
 
-	void RunNodes(List<Node> ns)
-	{
-		foreach (var n in ns)
-		{
+	void RunNodes(List<Node> ns) {
+		foreach (var n in ns) {
 			if (returned) return;
 			RunNode(n);
 		}
 	}
 
-	void RunNode(Node n)
-	{
-		switch (n)
-		{
+	void RunNode(Node n) {
+		switch (n) {
 			case Block b: RunNodes(b.Body); break;
 			case IfNode f:
 				Mark = w.Len;
@@ -96,10 +87,8 @@ sealed class Exec
 		}
 	}
 
-	void RunStmt(List<Tok> t)
-	{
-		switch (t[0].Up)
-		{
+	void RunStmt(List<Tok> t) {
+		switch (t[0].Up) {
 			case "SET": RunSet(t); return;
 			case "DECLARE": Declare(t); return;
 			case "RETURN": status = t.Count > 1 ? (int)Conv.Long(Eval(t.GetRange(1, t.Count - 1))) : 0; returned = true; return;
@@ -109,14 +98,12 @@ sealed class Exec
 			case "ROLLBACK": { var id = db.TxId; db.Rollback(s.Id); w.EnvBytes(10, None, id); return; }
 			case "EXEC": case "EXECUTE": ExecStmt(t); return;
 			case "RAISERROR": Raise(t); return;
-			case "THROW":
-			{
+			case "THROW": {
 				var a = Tr.Split(t, 1, t.Count);
 				if (a.Count < 2) throw new SqlErr(156, "THROW without arguments is not supported by the stand-in.");
 				throw new SqlErr((int)Conv.Long(Eval(a[0])), Conv.Str(Eval(a[1])));
 			}
-			case "TRUNCATE":
-			{
+			case "TRUNCATE": {
 				string name = Tr.StripDbo(t)[^1].T;
 				Query($"DELETE FROM {Tr.Q(name)}");
 				if (db.Run("SELECT 1 FROM sqlite_master WHERE name = 'sqlite_sequence'").Count > 0) db.Run("DELETE FROM sqlite_sequence WHERE name = ? COLLATE NOCASE", name);
@@ -137,21 +124,17 @@ sealed class Exec
 	}
 
 	/// <summary>Runs translated SQL in SQLite; each statement's rows are read into memory.</summary>
-	List<Res> Query(string sql, bool metaOnly = false)
-	{
+	List<Res> Query(string sql, bool metaOnly = false) {
 		var list = new List<Res>();
-		while (!string.IsNullOrWhiteSpace(sql))
-		{
+		while (!string.IsNullOrWhiteSpace(sql)) {
 			string piece = sql;
 			if (raw.sqlite3_prepare_v2(db.H, piece, out sqlite3_stmt st, out sql) != raw.SQLITE_OK) throw db.Error();
 			if (st.IsInvalid) continue;
-			try
-			{
+			try {
 				var m = Regex.Match(piece, @"^\s*(\w+)");
 				var r = new Res { N = raw.sqlite3_column_count(st), Kw = m.Success ? m.Groups[1].Value.ToUpperInvariant() : "" };
 				r.Names = new string[r.N]; r.Tabs = new string[r.N]; r.Origs = new string[r.N]; r.Decls = new string[r.N];
-				for (int i = 0; i < r.N; i++)
-				{
+				for (int i = 0; i < r.N; i++) {
 					r.Names[i] = raw.sqlite3_column_name(st, i).utf8_to_string();
 					r.Tabs[i] = raw.sqlite3_column_table_name(st, i).utf8_to_string();
 					r.Origs[i] = raw.sqlite3_column_origin_name(st, i).utf8_to_string();
@@ -159,8 +142,7 @@ sealed class Exec
 				}
 				list.Add(r);
 				if (metaOnly) continue;
-				for (int i = 1, n = raw.sqlite3_bind_parameter_count(st); i <= n; i++)
-				{
+				for (int i = 1, n = raw.sqlite3_bind_parameter_count(st); i <= n; i++) {
 					string name = raw.sqlite3_bind_parameter_name(st, i).utf8_to_string();
 					if (name == null || !V.TryGetValue(name.Substring(1), out var v)) throw new SqlErr(137, $"Must declare the scalar variable \"{name}\".");
 					Db.Bind(st, i, v);
@@ -169,22 +151,19 @@ sealed class Exec
 				while ((rc = raw.sqlite3_step(st)) == raw.SQLITE_ROW) if (r.N > 0) r.Rows.Add(Db.Row(st));
 				if (rc != raw.SQLITE_DONE) throw db.Error();
 				r.Changes = raw.sqlite3_changes(db.H);
-			}
-			finally { raw.sqlite3_finalize(st); }
+			} finally { raw.sqlite3_finalize(st); }
 		}
 		return list;
 	}
 
-	object Eval(List<Tok> expr)
-	{
+	object Eval(List<Tok> expr) {
 		var q = new List<Tok> { Tok.W("SELECT") };
 		q.AddRange(expr);
 		var r = Query(Tr.ToSql(q, this))[^1];
 		return r.Rows.Count > 0 ? r.Rows[0][0] : null;
 	}
 
-	void Assign(string n, object v)
-	{
+	void Assign(string n, object v) {
 		if (!V.ContainsKey(n)) throw new SqlErr(137, $"Must declare the scalar variable \"@{n}\".");
 		V[n] = VT.TryGetValue(n, out var ty) ? Conv.Coerce(ty, v) : v;
 	}
@@ -192,30 +171,24 @@ sealed class Exec
 	void Done(int cmd, long rows) { bool c = !NoCount; w.Done(depth > 0 ? 0xFF : 0xFD, c ? 0x10 : 0, cmd, c ? rows : 0); }
 	void DoneNoCount() => w.Done(depth > 0 ? 0xFF : 0xFD, 0, 0, 0);
 
-	void RunSql(List<Tok> t)
-	{
+	void RunSql(List<Tok> t) {
 		var info = Tr.AnalyzeSelect(t, db);
-		foreach (var r in Query(Tr.ToSql(t, this), s.FmtOnly))
-		{
+		foreach (var r in Query(Tr.ToSql(t, this), s.FmtOnly)) {
 			if (r.N > 0) { Emit(r, info); RowCount = r.Rows.Count; Done(0xC1, r.Rows.Count); }
-			else if (r.Kw is "INSERT" or "UPDATE" or "DELETE" or "REPLACE" or "WITH")
-			{
+			else if (r.Kw is "INSERT" or "UPDATE" or "DELETE" or "REPLACE" or "WITH") {
 				RowCount = r.Changes;
 				Done(r.Kw == "INSERT" ? 0xC3 : r.Kw == "DELETE" ? 0xC4 : 0xC5, r.Changes);
-			}
-			else DoneNoCount();
+			} else DoneNoCount();
 		}
 	}
 
 	/// <summary>COLMETADATA and ROWs with the SQL Server type of each column: hint from the SELECT text, the
 	/// catalogue type of the column it comes from, or a type inferred from the values.</summary>
-	void Emit(Res r, SelInfo info)
-	{
+	void Emit(Res r, SelInfo info) {
 		bool use = info != null && info.Names.Length == r.N;
 		var types = new ColType[r.N];
 		var names = new string[r.N];
-		for (int c = 0; c < r.N; c++)
-		{
+		for (int c = 0; c < r.N; c++) {
 			var ct = use ? ColType.FromSql(info.Hints[c]) : null;
 			if (ct == null && r.Tabs[c] != null && r.Origs[c] != null) ct = ColType.FromSql(db.ColumnType(r.Tabs[c], r.Origs[c]));
 			if (ct == null && r.Decls[c] != null && !(r.Decls[c] is "INTEGER" or "REAL" or "TEXT" or "BLOB")) ct = ColType.FromSql(r.Decls[c]);
@@ -231,43 +204,28 @@ sealed class Exec
 		w.U8(0x81);
 		w.U16(r.N);
 		for (int c = 0; c < r.N; c++) { w.I32(0); w.U16(0x0009); types[c].WriteInfo(w); w.BVar(names[c]); }
-		foreach (var row in r.Rows)
-		{
+		foreach (var row in r.Rows) {
 			w.U8(0xD1);
 			for (int c = 0; c < r.N; c++) types[c].WriteValue(w, row[c]);
 		}
 	}
 
-	void RunSet(List<Tok> t)
-	{
-		if (t.Count >= 3 && t[1].K == TK.Var)
-		{
-			string n = t[1].T.Substring(1);
-			List<Tok> expr;
-			if (t[2].Sym("=")) expr = t.GetRange(3, t.Count - 3);
-			else if (t.Count > 3 && t[2].K == TK.Sym && t[3].Sym("="))
-			{
-				expr = new List<Tok> { t[1], Tok.S(t[2].T == "+" && V.GetValueOrDefault(n) is string ? "||" : t[2].T), Tok.S("(") };
-				expr.AddRange(t.GetRange(4, t.Count - 4));
-				expr.Add(Tok.S(")"));
-			}
-			else throw new SqlErr(102, $"Incorrect syntax near '{t[2].T}'.");
-			Assign(n, Eval(expr));
+	void RunSet(List<Tok> t) {
+		if (t.Count >= 3 && t[1].K == TK.Var) {
+			if (!t[2].Sym("=")) throw new SqlErr(102, $"Incorrect syntax near '{t[2].T}'.");
+			Assign(t[1].T.Substring(1), Eval(t.GetRange(3, t.Count - 3)));
 			return;
 		}
 		bool on = t.Count > 2 && t[^1].Is("ON");
-		switch (t.Count > 1 ? t[1].Up : "")
-		{
+		switch (t.Count > 1 ? t[1].Up : "") {
 			case "NOCOUNT": NoCount = on; break;
 			case "FMTONLY": s.FmtOnly = on; break;
 			// ANSI_NULLS, QUOTED_IDENTIFIER, TRANSACTION ISOLATION LEVEL, IDENTITY_INSERT, XACT_ABORT…: ignored
 		}
 	}
 
-	void Declare(List<Tok> t)
-	{
-		foreach (var e in Tr.Split(t, 1, t.Count))
-		{
+	void Declare(List<Tok> t) {
+		foreach (var e in Tr.Split(t, 1, t.Count)) {
 			if (e.Count < 2 || e[0].K != TK.Var) throw new SqlErr(102, "Incorrect syntax near 'DECLARE'.");
 			string n = e[0].T.Substring(1);
 			int j = e[1].Is("AS") ? 2 : 1;
@@ -278,13 +236,11 @@ sealed class Exec
 		}
 	}
 
-	void SelectAssign(List<Tok> t)
-	{
+	void SelectAssign(List<Tok> t) {
 		var items = Tr.SelectItems(t, 0, out int start, out int end);
 		var q = t.GetRange(0, start);
 		var names = new List<string>();
-		foreach (var (a, b) in items)
-		{
+		foreach (var (a, b) in items) {
 			if (!(b - a >= 2 && t[a].K == TK.Var && t[a + 1].Sym("=")))
 				throw new SqlErr(141, "A SELECT statement that assigns a value to a variable must not be combined with data-retrieval operations.");
 			if (names.Count > 0) q.Add(Tok.S(","));
@@ -297,8 +253,7 @@ sealed class Exec
 		if (r.Rows.Count > 0) for (int k = 0; k < names.Count; k++) Assign(names[k], r.Rows[^1][k]);
 	}
 
-	void Raise(List<Tok> t)
-	{
+	void Raise(List<Tok> t) {
 		var a = Tr.Split(t, 2, Tr.Close(t, 1));
 		string msg = Conv.Str(Eval(a[0])) ?? "";
 		int sev = a.Count > 1 ? (int)Conv.Long(Eval(a[1])) : 16;
@@ -307,35 +262,24 @@ sealed class Exec
 		throw new SqlErr(50000, msg, Math.Min(sev, 18));
 	}
 
-	void ExecStmt(List<Tok> t)
-	{
+	void ExecStmt(List<Tok> t) {
 		int i = 1;
 		string ret = null;
 		if (i + 1 < t.Count && t[i].K == TK.Var && t[i + 1].Sym("=")) { ret = t[i].T.Substring(1); i += 2; }
-		if (t[i].Sym("("))
-		{
-			string sql = Conv.Str(Eval(t.GetRange(i + 1, Tr.Close(t, i) - i - 1)));
-			var (sv, st) = (V, VT);
-			try { RunDynamic(sql, null, Enumerable.Empty<Arg>()); } finally { (V, VT) = (sv, st); }
-			return;
-		}
 		string name = t[i++].T;
 		while (i + 1 < t.Count && t[i].Sym(".")) { name = t[i + 1].T; i += 2; }
 		var args = new List<Arg>();
-		foreach (var e in Tr.Split(t, i, t.Count))
-		{
+		foreach (var e in Tr.Split(t, i, t.Count)) {
 			var a = new Arg();
 			int k = 0, end = e.Count;
 			if (e.Count > 2 && e[0].K == TK.Var && e[1].Sym("=")) { a.Name = e[0].T.Substring(1); k = 2; }
 			if (e[^1].Is("OUTPUT") || e[^1].Is("OUT")) { a.Output = true; end--; }
 			var val = e.GetRange(k, end - k);
 			if (val.Count == 1 && val[0].Is("DEFAULT")) a.IsDefault = true;
-			else if (val.Count == 1 && val[0].K == TK.Var)
-			{
+			else if (val.Count == 1 && val[0].K == TK.Var) {
 				a.CallerVar = val[0].T.Substring(1);
 				if (!V.TryGetValue(a.CallerVar, out a.Value)) throw new SqlErr(137, $"Must declare the scalar variable \"{val[0].T}\".");
-			}
-			else a.Value = Eval(val);
+			} else a.Value = Eval(val);
 			args.Add(a);
 		}
 		var p = db.FindProc(name) ?? throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
@@ -348,10 +292,8 @@ sealed class Exec
 	}
 
 	/// <summary>Runs a stored procedure with its own variables; returns the RETURN status and the final variables.</summary>
-	(int, Dictionary<string, object>) CallProc(Proc p, List<Arg> args)
-	{
-		for (int k = 0; k < args.Count; k++)
-		{
+	(int, Dictionary<string, object>) CallProc(Proc p, List<Arg> args) {
+		for (int k = 0; k < args.Count; k++) {
 			var a = args[k];
 			a.Param = a.Name != null ? p.Params.FirstOrDefault(x => x.Name.Equals(a.Name, StringComparison.OrdinalIgnoreCase)) : k < p.Params.Count ? p.Params[k] : null;
 			if (a.Param == null)
@@ -359,8 +301,7 @@ sealed class Exec
 		}
 		var nv = Vars();
 		var nt = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		foreach (var pp in p.Params)
-		{
+		foreach (var pp in p.Params) {
 			var a = args.FirstOrDefault(x => x.Param == pp);
 			nt[pp.Name] = pp.Type;
 			if (a != null && !a.IsDefault) nv[pp.Name] = Conv.Coerce(pp.Type, a.Value);
@@ -372,27 +313,21 @@ sealed class Exec
 		(V, VT, ProcName, returned, status) = (nv, nt, p.Name, false, 0);
 		depth++;
 		procNoCount = noCount;
-		try
-		{
+		try {
 			RunNodes(p.Body);
 			return (status, V);
-		}
-		finally
-		{
+		} finally {
 			depth--;
 			(V, VT, ProcName, procNoCount, returned, status) = saved;
 		}
 	}
 
-	void RunDynamic(string sql, string decl, IEnumerable<Arg> args)
-	{
+	void RunDynamic(string sql, string decl, IEnumerable<Arg> args) {
 		V = Vars();
 		VT = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		if (decl != null)
-		{
+		if (decl != null) {
 			var d = Lexer.Lex(decl);
-			foreach (var e in Tr.Split(d, 0, d.Count))
-			{
+			foreach (var e in Tr.Split(d, 0, d.Count)) {
 				if (e.Count < 2 || e[0].K != TK.Var) continue;
 				int j = e[1].Is("AS") ? 2 : 1;
 				string n = e[0].T.Substring(1);
@@ -404,19 +339,16 @@ sealed class Exec
 		RunBatch(sql ?? "");
 	}
 
-	public void RunRpcs(byte[] data)
-	{
+	public void RunRpcs(byte[] data) {
 		var r = new Rd(data);
 		r.SkipHeaders();
-		while (!r.End)
-		{
+		while (!r.End) {
 			int nl = r.U16(), id = 0;
 			string name = null;
 			if (nl == 0xFFFF) id = r.U16(); else name = r.Ucs(nl);
 			r.U16(); // option flags
 			var ps = new List<Arg>();
-			while (!r.End && r.B[r.P] != 0xFF && r.B[r.P] != 0xFE)
-			{
+			while (!r.End && r.B[r.P] != 0xFF && r.B[r.P] != 0xFE) {
 				var a = new Arg { RpcName = r.Ucs(r.U8()), Ordinal = ps.Count };
 				a.Output = (r.U8() & 1) != 0;
 				(a.Type, a.Value) = ColType.ReadParam(r);
@@ -428,40 +360,34 @@ sealed class Exec
 		}
 	}
 
-	void RunRpc(int id, string name, List<Arg> ps)
-	{
+	void RunRpc(int id, string name, List<Arg> ps) {
 		if (name != null)
 			id = Tr.LastName(name).ToLowerInvariant() switch { "sp_executesql" => 10, "sp_prepare" => 11, "sp_execute" => 12, "sp_prepexec" => 13, "sp_unprepare" => 15, _ => 0 };
 		string Sql(int k) => k < ps.Count ? Conv.Str(ps[k].Value) : null;
 		var outs = new List<(Arg, object)>();
 		IEnumerable<Arg> dyn = null;
 		(depth, procNoCount, ProcName, returned, status) = (1, s.NoCount, null, false, 0);
-		switch (id)
-		{
-			case 10:
-			{
+		switch (id) {
+			case 10: {
 				bool decl = ps.Count > 1 && ps[1].Name == null;
 				RunDynamic(Sql(0), decl ? Sql(1) : null, dyn = ps.Skip(decl ? 2 : 1));
 				break;
 			}
-			case 11: case 13:
-			{
+			case 11: case 13: {
 				int h = s.NextHandle++;
 				s.Prepared[h] = (Sql(2), Sql(1));
 				outs.Add((ps[0], (long)h));
 				if (id == 13) RunDynamic(Sql(2), Sql(1), dyn = ps.Skip(3));
 				break;
 			}
-			case 12:
-			{
+			case 12: {
 				int h = (int)Conv.Long(ps[0].Value);
 				if (!s.Prepared.TryGetValue(h, out var pr)) throw new SqlErr(8179, $"Could not find prepared statement with handle {h}.");
 				RunDynamic(pr.sql, pr.decl, dyn = ps.Skip(1));
 				break;
 			}
 			case 15: s.Prepared.Remove((int)Conv.Long(ps[0].Value)); break;
-			case 0:
-			{
+			case 0: {
 				var p = db.FindProc(name) ?? throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
 				depth = 0;
 				var (code, pv) = CallProc(p, ps);
@@ -474,8 +400,7 @@ sealed class Exec
 		if (dyn != null) foreach (var a in dyn) if (a.Output && a.Name != null) outs.Add((a, V.GetValueOrDefault(a.Name)));
 		w.U8(0x79);
 		w.I32(status);
-		foreach (var (a, v) in outs)
-		{
+		foreach (var (a, v) in outs) {
 			w.U8(0xAC); w.U16(a.Ordinal); w.BVar(a.RpcName); w.U8(1); w.I32(0); w.U16(0);
 			a.Type.WriteInfo(w);
 			a.Type.WriteValue(w, v);
@@ -485,12 +410,10 @@ sealed class Exec
 	}
 
 	/// <summary>Transaction manager request: 5 begin, 7 commit, 8 rollback (others just acknowledged).</summary>
-	public void RunTm(byte[] data)
-	{
+	public void RunTm(byte[] data) {
 		var r = new Rd(data);
 		r.SkipHeaders();
-		switch (r.U16())
-		{
+		switch (r.U16()) {
 			case 5: db.Begin(s.Id); w.EnvBytes(8, db.TxId, None); break;
 			case 7: { var id = db.TxId; db.Commit(s.Id, true); w.EnvBytes(9, None, id); break; }
 			case 8: { var id = db.TxId; db.Rollback(s.Id); w.EnvBytes(10, None, id); break; }
@@ -498,10 +421,8 @@ sealed class Exec
 		w.Done(0xFD, 0, 0, 0);
 	}
 
-	void Create(List<Tok> t)
-	{
-		switch (t.Count > 1 ? t[1].Up : "")
-		{
+	void Create(List<Tok> t) {
+		switch (t.Count > 1 ? t[1].Up : "") {
 			case "TABLE": CreateTable(Tr.StripDbo(t)); break;
 			case "VIEW": RunSql(t); return;
 			case "INDEX": case "UNIQUE": case "CLUSTERED": case "NONCLUSTERED": CreateIndex(Tr.StripDbo(t)); break;
@@ -514,11 +435,9 @@ sealed class Exec
 	static bool IsConstraint(Tok x) => x.Is("CONSTRAINT") || x.Is("PRIMARY") || x.Is("UNIQUE") || x.Is("FOREIGN") || x.Is("CHECK");
 
 	/// <summary>Drops SQL Server storage options: CLUSTERED, WITH (…), ON [PRIMARY], NOT FOR REPLICATION, ….</summary>
-	static List<Tok> Clean(List<Tok> e)
-	{
+	static List<Tok> Clean(List<Tok> e) {
 		var o = new List<Tok>();
-		for (int i = 0; i < e.Count; i++)
-		{
+		for (int i = 0; i < e.Count; i++) {
 			var x = e[i];
 			if (x.Is("CLUSTERED") || x.Is("NONCLUSTERED") || x.Is("ROWGUIDCOL") || x.Is("SPARSE")) continue;
 			if (x.Is("WITH") && i + 1 < e.Count && e[i + 1].Sym("(")) { i = Tr.Close(e, i + 1); continue; }
@@ -530,8 +449,7 @@ sealed class Exec
 	}
 
 	/// <summary>A column definition in SQLite form: the affinity type, COLLATE NOCASE for text, IDENTITY as AUTOINCREMENT.</summary>
-	string ColumnDef(List<Tok> e, out string name, out string type, out bool identity, out long seed, bool alter)
-	{
+	string ColumnDef(List<Tok> e, out string name, out string type, out bool identity, out long seed, bool alter) {
 		name = e[0].T;
 		type = null;
 		identity = false;
@@ -541,13 +459,10 @@ sealed class Exec
 		type = Tr.TypeText(e, ref j);
 		var rest = new List<Tok>();
 		bool coll = false, dflt = false;
-		for (; j < e.Count; j++)
-		{
-			if (e[j].Is("IDENTITY"))
-			{
+		for (; j < e.Count; j++) {
+			if (e[j].Is("IDENTITY")) {
 				identity = true;
-				if (j + 1 < e.Count && e[j + 1].Sym("("))
-				{
+				if (j + 1 < e.Count && e[j + 1].Sym("(")) {
 					int c = Tr.Close(e, j + 1);
 					var a = Tr.Split(e, j + 2, c);
 					if (a.Count > 0) seed = long.Parse(string.Concat(a[0].Select(x => x.T)), Conv.Inv);
@@ -567,8 +482,7 @@ sealed class Exec
 		return $"{Tr.Q(name)} {Tr.SqliteType(type)}{(Tr.NoCase(type) && !coll ? " COLLATE NOCASE" : "")} {Tr.ToSql(rest, this)}";
 	}
 
-	void CreateTable(List<Tok> t)
-	{
+	void CreateTable(List<Tok> t) {
 		string name = t[2].T;
 		if (name.StartsWith('#')) throw new SqlErr(156, "Temporary tables are not supported by the SQL Server stand-in.");
 		if (t.Count < 4 || !t[3].Sym("(")) throw new SqlErr(102, $"Incorrect syntax near '{name}'.");
@@ -577,19 +491,16 @@ sealed class Exec
 		var cons = new List<List<Tok>>();
 		string ident = null;
 		long seed = 1;
-		foreach (var e in Tr.Split(t, 4, Tr.Close(t, 3)))
-		{
+		foreach (var e in Tr.Split(t, 4, Tr.Close(t, 3))) {
 			if (IsConstraint(e[0])) { cons.Add(e); continue; }
 			if (e[0].Is("INDEX")) continue;
 			defs.Add(ColumnDef(e, out var cn, out var ty, out bool id, out long sd, false));
 			if (ty != null) types.Add((cn, ty));
 			if (id) (ident, seed) = (cn, sd);
 		}
-		foreach (var e in cons)
-		{
+		foreach (var e in cons) {
 			int k = e.FindIndex(x => x.Is("PRIMARY"));
-			if (ident != null && k >= 0)
-			{
+			if (ident != null && k >= 0) {
 				int op = e.FindIndex(k, x => x.Sym("("));
 				var key = e.GetRange(op + 1, Tr.Close(e, op) - op - 1).Where(x => !x.Is("ASC") && !x.Is("DESC")).ToList();
 				if (key.Count == 1 && key[0].T.Equals(ident, StringComparison.OrdinalIgnoreCase)) continue; // the IDENTITY column is the key already
@@ -603,8 +514,7 @@ sealed class Exec
 	}
 
 	/// <summary>CREATE [UNIQUE] [NON]CLUSTERED INDEX ix ON t (cols) [INCLUDE …] [WHERE …]; named t_ix in SQLite.</summary>
-	void CreateIndex(List<Tok> t)
-	{
+	void CreateIndex(List<Tok> t) {
 		int i = 1;
 		bool unique = false;
 		for (; i < t.Count && !t[i].Is("INDEX"); i++) unique |= t[i].Is("UNIQUE");
@@ -613,8 +523,7 @@ sealed class Exec
 		int open = i + 4, c = Tr.Close(t, open);
 		string where = "";
 		int wh = t.FindIndex(c, x => x.Is("WHERE"));
-		if (wh > 0)
-		{
+		if (wh > 0) {
 			int end = wh + 1;
 			while (end < t.Count && !t[end].Is("WITH") && !t[end].Is("ON")) end++;
 			where = " WHERE " + Tr.ToSql(t.GetRange(wh + 1, end - wh - 1), this);
@@ -622,55 +531,44 @@ sealed class Exec
 		Query($"CREATE {(unique ? "UNIQUE " : "")}INDEX {Tr.Q(tb + "_" + ix)} ON {Tr.Q(tb)} ({Tr.ToSql(t.GetRange(open + 1, c - open - 1), this)}){where}");
 	}
 
-	void Alter(List<Tok> t0)
-	{
+	void Alter(List<Tok> t0) {
 		var t = Tr.StripDbo(t0);
 		if (t.Count > 1 && t[1].Is("DATABASE")) { DoneNoCount(); return; }
 		if (t.Count < 4 || !t[1].Is("TABLE")) throw new SqlErr(156, "Only ALTER TABLE is supported by the SQL Server stand-in.");
 		string name = t[2].T;
-		if (t[3].Is("ADD"))
-		{
-			foreach (var e in Tr.Split(t, 4, t.Count))
-			{
+		if (t[3].Is("ADD")) {
+			foreach (var e in Tr.Split(t, 4, t.Count)) {
 				if (IsConstraint(e[0]) || e[0].Is("DEFAULT")) continue; // SQLite cannot add constraints to a table
 				string def = ColumnDef(e, out var cn, out var ty, out _, out _, true);
 				Query($"ALTER TABLE {Tr.Q(name)} ADD COLUMN {def}");
 				if (ty != null) db.SetColumn(name, cn, ty);
 			}
-		}
-		else if (t[3].Is("DROP") && t.Count > 5 && t[4].Is("COLUMN"))
-		{
-			foreach (var e in Tr.Split(t, 5, t.Count))
-			{
+		} else if (t[3].Is("DROP") && t.Count > 5 && t[4].Is("COLUMN")) {
+			foreach (var e in Tr.Split(t, 5, t.Count)) {
 				Query($"ALTER TABLE {Tr.Q(name)} DROP COLUMN {Tr.Q(e[0].T)}");
 				db.DropColumns(name, e[0].T);
 			}
-		}
-		else if (t[3].Is("ALTER") && t.Count > 6 && t[4].Is("COLUMN")) { int j = 6; db.SetColumn(name, t[5].T, Tr.TypeText(t, ref j)); }
+		} else if (t[3].Is("ALTER") && t.Count > 6 && t[4].Is("COLUMN")) { int j = 6; db.SetColumn(name, t[5].T, Tr.TypeText(t, ref j)); }
 		// other forms (WITH CHECK ADD CONSTRAINT, CHECK/NOCHECK CONSTRAINT, DROP CONSTRAINT) are ignored
 		DoneNoCount();
 	}
 
-	void Drop(List<Tok> t0)
-	{
+	void Drop(List<Tok> t0) {
 		var t = Tr.StripDbo(t0);
 		string kind = t.Count > 1 ? t[1].Up : "";
 		int i = 2;
 		bool ifExists = i + 1 < t.Count && t[i].Is("IF") && t[i + 1].Is("EXISTS");
 		if (ifExists) i += 2;
 		string ie = ifExists ? "IF EXISTS " : "";
-		foreach (var e in Tr.Split(t, i, t.Count))
-		{
+		foreach (var e in Tr.Split(t, i, t.Count)) {
 			string n = e[^1].T;
-			switch (kind)
-			{
+			switch (kind) {
 				case "PROC": case "PROCEDURE":
 					if (!db.DropProc(n) && !ifExists) throw new SqlErr(3701, $"Cannot drop the procedure '{n}', because it does not exist or you do not have permission.");
 					break;
 				case "TABLE": Query($"DROP TABLE {ie}{Tr.Q(n)}"); db.DropColumns(n); break;
 				case "VIEW": Query($"DROP VIEW {ie}{Tr.Q(n)}"); break;
-				case "INDEX":
-				{
+				case "INDEX": {
 					int on = e.FindIndex(x => x.Is("ON"));
 					Query($"DROP INDEX {ie}{Tr.Q(on > 0 ? e[on + 1].T + "_" + e[0].T : e[0].T + "_" + n)}");
 					break;

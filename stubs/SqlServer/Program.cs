@@ -15,14 +15,11 @@ using System.Threading;
 
 namespace SqlServerStandIn;
 
-static class Program
-{
-	static int Main(string[] args)
-	{
+static class Program {
+	static int Main(string[] args) {
 		if (args.Length < 1 || !int.TryParse(args[0], out int port)) return Usage();
 		string dbPath = ":memory:", init = null;
-		for (int i = 1; i < args.Length; i++)
-		{
+		for (int i = 1; i < args.Length; i++) {
 			if (args[i] == "--db" && i + 1 < args.Length) dbPath = args[++i];
 			else if (args[i] == "--init" && i + 1 < args.Length) init = args[++i];
 			else return Usage();
@@ -39,11 +36,9 @@ static class Program
 		using var term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; exit.Set(); });
 		using var intr = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; exit.Set(); });
 		new Thread(() => { try { while (Console.In.Read() >= 0) { } } catch (IOException) { } exit.Set(); }) { IsBackground = true }.Start();
-		new Thread(() =>
-		{
+		new Thread(() => {
 			int id = 50;
-			while (true)
-			{
+			while (true) {
 				TcpClient c;
 				try { c = listener.AcceptTcpClient(); } catch (Exception) { return; }
 				c.NoDelay = true;
@@ -57,16 +52,14 @@ static class Program
 		return 0;
 	}
 
-	static int Usage()
-	{
+	static int Usage() {
 		Console.Error.WriteLine("usage: SqlServerStandIn <port|0> [--db <file.sqlite>] [--init <file.sql>]");
 		return 2;
 	}
 }
 
 /// <summary>An error reported to the client as an ERROR token (SqlException.Number is Number).</summary>
-sealed class SqlErr : Exception
-{
+sealed class SqlErr : Exception {
 	public readonly int Number, Class;
 	public SqlErr(int number, string message, int cls = 16) : base(message) { Number = number; Class = cls; }
 }

@@ -10,8 +10,7 @@ using System.Text;
 namespace SqlServerStandIn;
 
 /// <summary>A growing reply buffer with the TDS token writers.</summary>
-sealed class Buf
-{
+sealed class Buf {
 	public byte[] B = new byte[8192];
 	public int Len;
 	int lastDone = -1;
@@ -29,16 +28,14 @@ sealed class Buf
 
 	/// <summary>DONE (0xFD), DONEPROC (0xFE) or DONEINPROC (0xFF); written with MORE, cleared on the last one by Finish.</summary>
 	public void Done(int tok, int status, int cmd, long rows) { lastDone = Len; U8(tok); U16(status | 1); U16(cmd); I64(rows); }
-	public void Finish(int tok)
-	{
+	public void Finish(int tok) {
 		if (!(lastDone >= 0 && lastDone + 13 == Len && B[lastDone] == tok)) Done(tok, 0, 0, 0);
 		B[lastDone + 1] &= 0xFE;
 	}
 	public void EnvStr(int type, string nv, string ov) { U8(0xE3); U16(3 + 2 * (nv.Length + ov.Length)); U8(type); BVar(nv); BVar(ov); }
 	public void EnvBytes(int type, byte[] nv, byte[] ov) { U8(0xE3); U16(3 + nv.Length + ov.Length); U8(type); U8(nv.Length); Raw(nv); U8(ov.Length); Raw(ov); }
 	/// <summary>ERROR (0xAA) or INFO (0xAB).</summary>
-	public void Message(int tok, int number, int cls, string msg, string proc, int line)
-	{
+	public void Message(int tok, int number, int cls, string msg, string proc, int line) {
 		const string server = "standin";
 		if (msg.Length > 4000) msg = msg.Substring(0, 4000);
 		U8(tok); U16(4 + 1 + 1 + 2 + 2 * msg.Length + 1 + 2 * server.Length + 1 + 2 * proc.Length + 4);
@@ -47,8 +44,7 @@ sealed class Buf
 }
 
 /// <summary>Reads a request payload.</summary>
-sealed class Rd
-{
+sealed class Rd {
 	public readonly byte[] B;
 	public int P;
 	public Rd(byte[] b) { B = b; }
@@ -61,8 +57,7 @@ sealed class Rd
 	public string Ucs(int chars) { var s = Encoding.Unicode.GetString(B, P, chars * 2); P += chars * 2; return s; }
 	/// <summary>Skips ALL_HEADERS (a DWORD total length, then the headers).</summary>
 	public void SkipHeaders() { int n = B.Length >= 4 ? BitConverter.ToInt32(B, 0) : 0; if (n >= 4 && n <= B.Length) P = n; }
-	public byte[] Plp()
-	{
+	public byte[] Plp() {
 		if (I64() == -1) return null;
 		var ms = new MemoryStream();
 		for (int n; (n = I32()) != 0; P += n) ms.Write(B, P, n);
@@ -72,31 +67,26 @@ sealed class Rd
 
 /// <summary>A SQL Server type as sent in TYPE_INFO, with its value encoding. Values inside the stand-in are in
 /// SQLite storage form: long, double, string (also datetimes and GUIDs), byte[] or null.</summary>
-sealed class ColType
-{
+sealed class ColType {
 	public readonly byte T, Prec, Scale;
 	public readonly int Len;
-	static readonly byte[] Coll = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // SQL_Latin1_General_CP1_CI_AS
-	public static readonly byte[] Collation = Coll;
+	public static readonly byte[] Coll = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // SQL_Latin1_General_CP1_CI_AS
 
 	public ColType(byte t, int len, byte prec = 0, byte scale = 0) { T = t; Len = len; Prec = prec; Scale = scale; }
 	bool UShortLen => T is 0xE7 or 0xA5 or 0xA7;
 	public bool Plp => UShortLen && Len == 0xFFFF;
-	public bool IsText => T is 0xE7 or 0xA7;
 	public static ColType NVarChar(int chars) => new(0xE7, chars < 0 || chars > 4000 ? 0xFFFF : Math.Max(chars, 1) * 2);
 	public ColType AsMax() => new(T, 0xFFFF);
 
 	/// <summary>The wire type for a T-SQL type name such as "nvarchar(50)", "decimal(18,4)" or "int"; null when unknown.</summary>
-	public static ColType FromSql(string type)
-	{
+	public static ColType FromSql(string type) {
 		if (string.IsNullOrEmpty(type)) return null;
 		type = type.ToLowerInvariant().Replace(" ", "");
 		int p = type.IndexOf('(');
 		string n = p < 0 ? type : type.Substring(0, p);
 		string[] a = p < 0 ? Array.Empty<string>() : type.Substring(p + 1).TrimEnd(')').Split(',');
 		int A(int i, int d) => i < a.Length && int.TryParse(a[i], out int v) ? v : i < a.Length && a[i] == "max" ? -1 : d;
-		switch (n)
-		{
+		switch (n) {
 			case "int": return new(0x26, 4);
 			case "bigint": return new(0x26, 8);
 			case "smallint": return new(0x26, 2);
@@ -122,13 +112,11 @@ sealed class ColType
 	}
 
 	/// <summary>The type for a result column made by an expression, from its values.</summary>
-	public static ColType Infer(List<object[]> rows, int c)
-	{
+	public static ColType Infer(List<object[]> rows, int c) {
 		bool i = false, f = false, s = false, b = false, small = true;
 		int max = 0;
 		foreach (var r in rows)
-			switch (r[c])
-			{
+			switch (r[c]) {
 				case long l: i = true; small &= l >= int.MinValue && l <= int.MaxValue; break;
 				case double: f = true; break;
 				case string str: s = true; max = Math.Max(max, str.Length); break;
@@ -141,11 +129,9 @@ sealed class ColType
 		return NVarChar(4000);
 	}
 
-	public void WriteInfo(Buf w)
-	{
+	public void WriteInfo(Buf w) {
 		w.U8(T);
-		switch (T)
-		{
+		switch (T) {
 			case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: w.U8(Len); break;
 			case 0x6A: case 0x6C: w.U8(17); w.U8(Prec); w.U8(Scale); break;
 			case 0x29: case 0x2A: case 0x2B: w.U8(Scale); break;
@@ -154,23 +140,19 @@ sealed class ColType
 		}
 	}
 
-	public void WriteValue(Buf w, object v)
-	{
-		if (v == null)
-		{
+	public void WriteValue(Buf w, object v) {
+		if (v == null) {
 			if (Plp) w.I64(-1); else if (UShortLen) w.U16(0xFFFF); else w.U8(0);
 			return;
 		}
-		switch (T)
-		{
+		switch (T) {
 			case 0x26: { long x = Conv.Long(v); w.U8(Len); for (int i = 0; i < Len; i++) w.U8((int)(x >> (8 * i))); break; }
 			case 0x68: w.U8(1); w.U8(Conv.Long(v) != 0 ? 1 : 0); break;
 			case 0x6D:
 				if (Len == 4) { w.U8(4); w.I32(BitConverter.SingleToInt32Bits((float)Conv.Dbl(v))); }
 				else { w.U8(8); w.I64(BitConverter.DoubleToInt64Bits(Conv.Dbl(v))); }
 				break;
-			case 0x6A: case 0x6C:
-			{
+			case 0x6A: case 0x6C: {
 				decimal d = Math.Round(Conv.Dec(v), Math.Min((int)Scale, 28));
 				int[] bits = decimal.GetBits(d);
 				var mag = ((BigInteger)(uint)bits[2] << 64) | ((BigInteger)(uint)bits[1] << 32) | (uint)bits[0];
@@ -180,14 +162,12 @@ sealed class ColType
 				w.U8(17); w.U8(d < 0 ? 0 : 1); w.Raw(m);
 				break;
 			}
-			case 0x6E:
-			{
+			case 0x6E: {
 				long m = (long)Math.Round(Conv.Dec(v) * 10000);
 				if (Len == 4) { w.U8(4); w.I32((int)m); } else { w.U8(8); w.I32((int)(m >> 32)); w.I32((int)m); }
 				break;
 			}
-			case 0x6F:
-			{
+			case 0x6F: {
 				var dt = Conv.Date(v);
 				int days = (dt.Date - new DateTime(1900, 1, 1)).Days;
 				if (Len == 4) { w.U8(4); w.U16(days); w.U16((int)dt.TimeOfDay.TotalMinutes); break; }
@@ -211,10 +191,8 @@ sealed class ColType
 	void Time(Buf w, long ticks, int tl) { long x = ticks / (long)Math.Pow(10, 7 - Scale); for (int i = 0; i < tl; i++) w.U8((int)(x >> (8 * i))); }
 	static void Days(Buf w, DateTime d) { int x = (d.Date - DateTime.MinValue).Days; w.U8(x); w.U8(x >> 8); w.U8(x >> 16); }
 
-	void Var(Buf w, byte[] b)
-	{
-		if (!Plp)
-		{
+	void Var(Buf w, byte[] b) {
+		if (!Plp) {
 			int n = Math.Min(b.Length, Len);
 			w.U16(n); w.Raw(b.AsSpan(0, n));
 			return;
@@ -225,35 +203,30 @@ sealed class ColType
 	}
 
 	/// <summary>Reads TYPE_INFO and value of an RPC parameter; fixed and text types are mapped to their N/max types.</summary>
-	public static (ColType, object) ReadParam(Rd r)
-	{
+	public static (ColType, object) ReadParam(Rd r) {
 		byte t = (byte)r.U8();
 		int fixedLen = t switch { 0x30 or 0x32 => 1, 0x34 => 2, 0x38 or 0x3B or 0x3A or 0x7A => 4, 0x7F or 0x3E or 0x3D or 0x3C => 8, 0x1F => 0, _ => -1 };
-		if (fixedLen >= 0)
-		{
+		if (fixedLen >= 0) {
 			byte nt = t switch { 0x32 => 0x68, 0x3B or 0x3E => 0x6D, 0x3D or 0x3A => 0x6F, 0x3C or 0x7A => 0x6E, _ => 0x26 };
 			var f = new ColType(nt, fixedLen == 0 ? 4 : fixedLen);
 			return (f, fixedLen == 0 ? null : f.Decode(r.Bytes(fixedLen)));
 		}
 		ColType ct;
-		switch (t)
-		{
+		switch (t) {
 			case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: ct = new(t, r.U8()); break;
 			case 0x6A: case 0x6C: ct = new(0x6A, r.U8(), (byte)r.U8(), (byte)r.U8()); break;
 			case 0x28: ct = new(t, 3); break;
 			case 0x29: case 0x2A: case 0x2B: ct = new(t, 0, 0, (byte)r.U8()); break;
 			case 0xE7: case 0xEF: case 0xA7: case 0xAF: ct = new(t is 0xAF or 0xA7 ? (byte)0xA7 : (byte)0xE7, r.U16()); r.P += 5; break;
 			case 0xA5: case 0xAD: ct = new(0xA5, r.U16()); break;
-			case 0x23: case 0x63: case 0x22:
-			{
+			case 0x23: case 0x63: case 0x22: {
 				r.I32();
 				if (t != 0x22) r.P += 5;
 				ct = new(t == 0x23 ? (byte)0xA7 : t == 0x63 ? (byte)0xE7 : (byte)0xA5, 0xFFFF);
 				int n = r.I32();
 				return (ct, n < 0 ? null : ct.Decode(r.Bytes(n)));
 			}
-			case 0xF1:
-			{
+			case 0xF1: {
 				if (r.U8() != 0) { r.Ucs(r.U8()); r.Ucs(r.U8()); r.Ucs(r.U16()); }
 				var b = r.Plp();
 				return (NVarChar(-1), b == null ? null : Encoding.Unicode.GetString(b));
@@ -267,16 +240,13 @@ sealed class ColType
 	}
 
 	/// <summary>A value from the client, converted to the stand-in's storage form.</summary>
-	object Decode(byte[] b)
-	{
-		switch (T)
-		{
+	object Decode(byte[] b) {
+		switch (T) {
 			case 0x26: return b.Length switch { 1 => (long)b[0], 2 => (long)BitConverter.ToInt16(b), 4 => (long)BitConverter.ToInt32(b), _ => BitConverter.ToInt64(b) };
 			case 0x68: return b[0] != 0 ? 1L : 0L;
 			case 0x6D: return b.Length == 4 ? (double)BitConverter.ToSingle(b) : BitConverter.ToDouble(b);
 			case 0x6E: return b.Length == 4 ? BitConverter.ToInt32(b) / 10000.0 : (((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4)) / 10000.0;
-			case 0x6A:
-			{
+			case 0x6A: {
 				var m = new byte[12];
 				b.AsSpan(1, Math.Min(12, b.Length - 1)).CopyTo(m);
 				return (double)new decimal(BitConverter.ToInt32(m, 0), BitConverter.ToInt32(m, 4), BitConverter.ToInt32(m, 8), b[0] == 0, Math.Min(Scale, (byte)28));
@@ -300,12 +270,10 @@ sealed class ColType
 }
 
 /// <summary>Conversions between storage values (long, double, string, byte[]) and .NET values.</summary>
-static class Conv
-{
+static class Conv {
 	public static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 	public static string Fmt(DateTime d) => d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
-	public static long Long(object v) => v switch
-	{
+	public static long Long(object v) => v switch {
 		long l => l,
 		double d => (long)d,
 		string s => long.TryParse(s.Trim(), NumberStyles.Integer, Inv, out var l) ? l : (long)Num(s),
@@ -315,8 +283,7 @@ static class Conv
 	public static decimal Dec(object v) => v switch { long l => l, double d => (decimal)d, string s => Num(s), _ => Convert.ToDecimal(v, Inv) };
 	static decimal Num(string s) => decimal.TryParse(s.Trim(), NumberStyles.Float, Inv, out var d) ? d
 		: throw new SqlErr(8114, $"Error converting data type nvarchar to numeric: '{s}'.");
-	public static DateTime Date(object v) => v switch
-	{
+	public static DateTime Date(object v) => v switch {
 		string s when DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces, out var d) => d,
 		long l => new DateTime(1900, 1, 1).AddDays(l),
 		double x => new DateTime(1900, 1, 1).AddDays(x),
@@ -324,8 +291,7 @@ static class Conv
 	};
 	public static Guid Guid(object v) => v is byte[] b && b.Length == 16 ? new Guid(b)
 		: System.Guid.TryParse(Str(v), out var g) ? g : throw new SqlErr(8169, "Conversion failed when converting from a character string to uniqueidentifier.");
-	public static string Str(object v) => v switch
-	{
+	public static string Str(object v) => v switch {
 		null => null,
 		string s => s,
 		long l => l.ToString(Inv),
@@ -333,20 +299,17 @@ static class Conv
 		byte[] b => Encoding.UTF8.GetString(b),
 		_ => Convert.ToString(v, Inv),
 	};
-	public static byte[] Bytes(object v) => v switch
-	{
+	public static byte[] Bytes(object v) => v switch {
 		byte[] b => b,
 		string s => Encoding.Unicode.GetBytes(s),
 		long l => BitConverter.GetBytes(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(l)),
 		_ => BitConverter.GetBytes(Dbl(v)),
 	};
 	/// <summary>Converts a value to the storage form of a declared T-SQL type (parameters, variables).</summary>
-	public static object Coerce(string type, object v)
-	{
+	public static object Coerce(string type, object v) {
 		var ct = v == null ? null : ColType.FromSql(type);
 		if (ct == null) return v;
-		return ct.T switch
-		{
+		return ct.T switch {
 			0x68 => Long(v) != 0 ? 1L : 0L,
 			0x26 => Long(v),
 			0x6D or 0x6A => Dbl(v),
@@ -359,8 +322,7 @@ static class Conv
 }
 
 /// <summary>One client connection: reads TDS messages and answers them.</summary>
-sealed class Session
-{
+sealed class Session {
 	readonly Db db;
 	readonly TcpClient tcp;
 	Stream s;
@@ -373,39 +335,32 @@ sealed class Session
 
 	public Session(Db db, TcpClient tcp, int id) { this.db = db; this.tcp = tcp; Id = id; }
 
-	public void Run()
-	{
-		try
-		{
+	public void Run() {
+		try {
 			s = tcp.GetStream();
-			while (true)
-			{
+			while (true) {
 				var (type, status, data) = Read();
 				if (data == null) break;
 				if ((status & 0x08) != 0) Reset();
 				Handle(type, data);
 			}
-		}
-		catch (Exception e) when (e is IOException or SocketException or ObjectDisposedException) { }
+		} catch (Exception e) when (e is IOException or SocketException or ObjectDisposedException) { }
 		catch (Exception e) { Console.Error.WriteLine($"session {Id}: {e}"); }
 		finally { db.EndSession(Id); tcp.Close(); }
 	}
 
 	/// <summary>RESETCONNECTION (a pooled connection reused): session options off, an open transaction rolled back.</summary>
-	void Reset()
-	{
+	void Reset() {
 		NoCount = FmtOnly = false;
 		Prepared.Clear();
 		lock (db.Lock) if (db.TxOwner == Id) db.Rollback(Id);
 	}
 
-	(int, int, byte[]) Read()
-	{
+	(int, int, byte[]) Read() {
 		var ms = new MemoryStream();
 		var h = new byte[8];
 		int type = -1, first = 0;
-		while (true)
-		{
+		while (true) {
 			if (!Fill(h)) return (0, 0, null);
 			var p = new byte[(h[2] << 8 | h[3]) - 8];
 			if (!Fill(p)) return (0, 0, null);
@@ -415,19 +370,16 @@ sealed class Session
 		}
 	}
 
-	bool Fill(byte[] b)
-	{
+	bool Fill(byte[] b) {
 		for (int o = 0, n; o < b.Length; o += n)
 			if ((n = s.Read(b, o, b.Length - o)) <= 0) return false;
 		return true;
 	}
 
-	void Send(Buf w)
-	{
+	void Send(Buf w) {
 		var o = new MemoryStream();
 		int off = 0, id = 1;
-		do
-		{
+		do {
 			int n = Math.Min(PacketSize - 8, w.Len - off);
 			bool last = off + n >= w.Len;
 			o.Write(new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)((n + 8) >> 8), (byte)(n + 8), (byte)(Id >> 8), (byte)Id, (byte)id++, 0 });
@@ -438,14 +390,11 @@ sealed class Session
 		s.Flush();
 	}
 
-	void Handle(int type, byte[] data)
-	{
-		switch (type)
-		{
+	void Handle(int type, byte[] data) {
+		switch (type) {
 			case 0x12: Send(PreLogin()); break;
 			case 0x10: Send(Login(data)); break;
-			case 0x01:
-			{
+			case 0x01: {
 				var r = new Rd(data);
 				r.SkipHeaders();
 				string sql = Encoding.Unicode.GetString(data, r.P, data.Length - r.P);
@@ -460,17 +409,14 @@ sealed class Session
 	}
 
 	/// <summary>Runs a request under the database lock; an error becomes ERROR + DONE(ERROR) after the good output.</summary>
-	public Buf Exec(Action<Exec> body, int doneTok)
-	{
+	public Buf Exec(Action<Exec> body, int doneTok) {
 		var w = new Buf();
 		var x = new Exec(db, this, w);
 		LastError = null;
-		lock (db.Lock)
-		{
+		lock (db.Lock) {
 			db.WaitTx(Id);
 			try { body(x); }
-			catch (Exception e)
-			{
+			catch (Exception e) {
 				var se = e as SqlErr ?? new SqlErr(50000, e.Message);
 				LastError = $"Msg {se.Number}: {se.Message}";
 				w.Truncate(x.Mark);
@@ -482,8 +428,7 @@ sealed class Session
 		return w;
 	}
 
-	static Buf PreLogin()
-	{
+	static Buf PreLogin() {
 		var w = new Buf();
 		int[] lens = { 6, 1, 1, 4, 1 }; // VERSION, ENCRYPTION, INSTOPT, THREADID, MARS
 		int off = lens.Length * 5 + 1;
@@ -495,14 +440,13 @@ sealed class Session
 		return w;
 	}
 
-	static Buf Login(byte[] d)
-	{
+	static Buf Login(byte[] d) {
 		int off = d[68] | d[69] << 8, len = d[70] | d[71] << 8;
 		string dbName = len > 0 ? Encoding.Unicode.GetString(d, off, len * 2) : "master";
 		var w = new Buf();
 		w.EnvStr(1, dbName, "master");
 		w.Message(0xAB, 5701, 0, $"Changed database context to '{dbName}'.", "", 1);
-		w.EnvBytes(7, ColType.Collation, Array.Empty<byte>());
+		w.EnvBytes(7, ColType.Coll, Array.Empty<byte>());
 		w.EnvStr(2, "us_english", "");
 		const string prog = "Microsoft SQL Server";
 		w.U8(0xAD); w.U16(1 + 4 + 1 + 2 * prog.Length + 4);
