@@ -192,7 +192,7 @@ sealed class Exec {
 			var ct = use ? ColType.FromSql(info.Hints[c]) : null;
 			if (ct == null && r.Tabs[c] != null && r.Origs[c] != null) ct = ColType.FromSql(db.ColumnType(r.Tabs[c], r.Origs[c]));
 			if (ct == null && r.Decls[c] != null && !(r.Decls[c] is "INTEGER" or "REAL" or "TEXT" or "BLOB")) ct = ColType.FromSql(r.Decls[c]);
-			if (ct == null && use) ct = ColType.FromSql(info.Weak[c]);
+			if (ct == null && use && ColType.FromSql(info.Weak[c]) is ColType weak && Fits(weak, r.Rows, c)) ct = weak;
 			ct ??= ColType.Infer(r.Rows, c);
 			if (ct.T is 0xE7 or 0xA5 && !ct.Plp)
 				foreach (var row in r.Rows)
@@ -208,6 +208,11 @@ sealed class Exec {
 			w.U8(0xD1);
 			for (int c = 0; c < r.N; c++) types[c].WriteValue(w, row[c]);
 		}
+	}
+
+	static bool Fits(ColType ct, List<object[]> rows, int c) {
+		var b = new Buf();
+		try { foreach (var row in rows) ct.WriteValue(b, row[c]); return true; } catch (Exception) { return false; }
 	}
 
 	void RunSet(List<Tok> t) {

@@ -331,7 +331,11 @@ static class Tr {
 		if (e - s == 1 && f.K == TK.Str) return (null, "nvarchar(4000)");
 		if (e - s == 1 && f.IsName) return (null, db.TypeByName(f.T));
 		if (e - s == 3 && t[s + 1].Sym(".") && t[s + 2].IsName) return (null, db.TypeByName(t[s + 2].T));
-		if (f.K != TK.Word || e - s < 3 || !t[s + 1].Sym("(") || Close(t, s + 1) != e - 1) return (null, null);
+		if (f.Sym("(") && e - s > 2 && t[s + 1].Is("SELECT") && Close(t, s) == e - 1) {
+			var inner = SelectItems(t, s + 1, out _, out _);
+			return inner.Count == 1 ? Hint(t, inner[0].s, inner[0].e, db) : (null, null);
+		}
+		if (f.K != TK.Word || e - s < 3 || !t[s + 1].Sym("(") || Close(t, s + 1) != e - 1) return (null, DecimalOf(t, s, e, db));
 		switch (f.Up) {
 			case "COUNT": case "LEN": case "CHARINDEX": case "DATALENGTH": case "DATEDIFF": case "YEAR": case "MONTH": case "DAY": return ("int", null);
 			case "COUNT_BIG": return ("bigint", null);
@@ -355,6 +359,14 @@ static class Tr {
 			}
 		}
 		return (null, null);
+	}
+
+	/// <summary>decimal(38,s) for an expression over decimal/money columns (applied only when every value fits).</summary>
+	static string DecimalOf(List<Tok> t, int s, int e, Db db) {
+		int scale = -1;
+		for (int k = s; k < e; k++)
+			if (t[k].IsName && !(k + 1 < e && t[k + 1].Sym("(")) && ColType.FromSql(db.TypeByName(t[k].T)) is { T: 0x6A } ct) scale = Math.Max(scale, ct.Scale);
+		return scale < 0 ? null : $"decimal(38,{scale})";
 	}
 
 	public static string ToSql(List<Tok> t, Exec x) {

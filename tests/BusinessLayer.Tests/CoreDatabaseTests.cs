@@ -43,6 +43,10 @@ namespace BusinessLayer.Tests
             Assert.Equal(a2, _Core.GetLastAccountWithCompanyIDAndEmail("CID-1", "a@b.cz").IDAccount);
             Assert.Null(_Core.GetFirstAccountByCompanyID("NONE"));
             Assert.Null(_Core.GetLastAccountWithEmail("none@b.cz"));
+
+            AccountCollection any = new AccountCollection(_Core, "AccountsWithEmail");
+            any.setOrFilterCondition("CompanyID", "CID-1", "ContactEmail", "none@b.cz", "InvoiceEmail", "a@b.cz");
+            Assert.Equal(4, any.Count);
         }
 
         [Fact]
