@@ -53,7 +53,7 @@ namespace Quaretix.InShop.BusinessLayer
 
     PROFILE = 5000,
     /// <summary>
-    /// SKIN is 5001 and TEMPLATEUSAGECONDITION is 5007, right below TEXTGROUP at 5008.
+    /// SKIN is 5001 and TEMPLATEUSAGECONDITION is 5006.
     /// </summary>
     SKIN,
     SKINGROUP,
