@@ -577,6 +577,14 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
+		/// Whether a load from XML may save the object by itself; parent is the object it is loaded into.
+		/// </summary>
+		internal virtual bool CanSaveInLoadFromXml(BaseBusinessObject parent)
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// Gives an item that is not linked yet the key of its collection's owner.
 		/// </summary>
 		internal void AssignOwnerKey(string column, long ownerKey)

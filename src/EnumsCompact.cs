@@ -143,6 +143,9 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
 
+}
+namespace Quaretix.InShop.MicroCore.BaseElements
+{
     public enum EnumDeliveryState
     {
         /// <summary>
@@ -155,6 +158,9 @@ namespace Quaretix.InShop.BusinessLayer
         DELIVERED = 4
 
     }
+}
+namespace Quaretix.InShop.BusinessLayer
+{
 
     public enum EnumPaymentType
     {

@@ -102,5 +102,26 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get { CheckAttributes(); return _Attributes.BuiltIn; }
         }
+
+        private LogHolder _LogHolder;
+
+        /// <summary>
+        /// The log of the object; its new entries are stored when this record is saved.
+        /// </summary>
+        public LogHolder LogHolder
+        {
+            get { return _LogHolder ?? (_LogHolder = new LogHolder { Owner = this }); }
+        }
+
+        internal void MarkUpdated()
+        {
+            if (_SaveState == EnumSaveState.UNCHANGED) _SaveState = EnumSaveState.UPDATED;
+        }
+
+        protected override void SaveAttrs(bool CheckVersion)
+        {
+            base.SaveAttrs(CheckVersion);
+            if (_LogHolder != null) _LogHolder.SaveNewEntries(Get_Module().DBEngine, IDISObject);
+        }
     }
 }

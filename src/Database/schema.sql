@@ -123,3 +123,68 @@ INSERT INTO dbo.LevelTextVariant (intVariantType, datCreatedOn) VALUES (1, GETDA
 GO
 INSERT INTO dbo.Nest (strCode) VALUES (N'SERVER')
 GO
+
+-- orders and their delivery methods
+CREATE TABLE dbo.Orders (
+    intIDOrder int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL
+)
+GO
+
+CREATE TABLE dbo.Currency (
+    intIDCurrency int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
+    intDecimals int NOT NULL DEFAULT 2
+)
+GO
+
+CREATE TABLE dbo.DeliveryMethod (
+    intIDDeliveryMethod int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL
+)
+GO
+
+CREATE TABLE dbo.OrderDeliveryMethod (
+    intIDOrderDeliveryMethod int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
+    intIDOrder int NOT NULL,
+    intIDDeliveryMethod int NULL,
+    strNameForCust nvarchar(255) NULL,
+    strShippingCode nvarchar(100) NULL,
+    strNameForMerch nvarchar(255) NULL,
+    strPackagesInfo nvarchar(max) NULL,
+    strIDDeliveryPoint nvarchar(100) NULL,
+    strDeliveryPointName nvarchar(255) NULL,
+    strDeliveryDetails nvarchar(max) NULL,
+    strDeliveryOption nvarchar(max) NULL,
+    numPostageVATRate float NOT NULL DEFAULT 0,
+    numPackingVATRate float NOT NULL DEFAULT 0,
+    numPostagePrice float NOT NULL DEFAULT 0,
+    numPostagePriceWithVAT float NOT NULL DEFAULT 0,
+    numPackingPrice float NOT NULL DEFAULT 0,
+    numPackingPriceWithVAT float NOT NULL DEFAULT 0,
+    numSumPrice float NOT NULL DEFAULT 0,
+    numSumPriceWithVAT float NOT NULL DEFAULT 0,
+    intDeliveryState smallint NOT NULL DEFAULT 0,
+    bitOriginallyConfirmedByCustomer bit NOT NULL DEFAULT 0,
+    bitDeliveryCancelled bit NOT NULL DEFAULT 0,
+    datDeliveredOn datetime NULL,
+    datCancelledOn datetime NULL
+)
+GO
+
+-- log entries of shop objects (LogHolder)
+CREATE TABLE dbo.ObjectLog (
+    intIDObjectLog bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NOT NULL,
+    intLogType smallint NOT NULL,
+    intRecordType smallint NOT NULL,
+    intSourceType smallint NOT NULL,
+    strTemplateKey nvarchar(100) NULL,
+    strAddInfo nvarchar(max) NULL,
+    strDetail nvarchar(max) NULL,
+    strPrevValue nvarchar(max) NULL,
+    strNewValue nvarchar(max) NULL,
+    datCreatedOn datetime NOT NULL
+)
+GO

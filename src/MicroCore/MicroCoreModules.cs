@@ -17,6 +17,11 @@ namespace Quaretix.InShop.MicroCore
             public BaseModule ProductBase;
         }
 
+        public class OrdersModules
+        {
+            public BaseModule PaymentMethod;
+        }
+
         public class CatalogueModules
         {
             public ProductsModules Products = new ProductsModules();
@@ -26,10 +31,12 @@ namespace Quaretix.InShop.MicroCore
         {
             Bases.BaseModule = new BaseModule(dbEngine);
             Catalogue.Products.ProductBase = new BaseModule(dbEngine);
+            Orders.PaymentMethod = new BaseModule(dbEngine);
         }
 
         public BasesModules Bases = new BasesModules();
         public CatalogueModules Catalogue = new CatalogueModules();
+        public OrdersModules Orders = new OrdersModules();
 
         public void WriteError(System.Exception e, int level)
         {

@@ -1,0 +1,66 @@
+using System;
+using Quaretix.InShop.MicroCore;
+
+namespace Quaretix.InShop.BusinessLayer
+{
+    /// <summary>
+    /// A currency of the shop, with the number of decimal places its prices are rounded to.
+    /// </summary>
+    public class Currency : ISObjectBase
+    {
+        class CurrencyAttributes : ISObjectBaseAttributes
+        {
+            public int IDCurrency = INT_NULL_KEY;
+            public int Decimals = 2;
+
+            public override int GetPrimaryKey()
+            {
+                return IDCurrency;
+            }
+
+            public override void SetPrimaryKey(int Value)
+            {
+                IDCurrency = Value;
+            }
+        }
+
+        CurrencyAttributes _Attributes;
+
+        protected override void CreateAttributes()
+        {
+            if (_Attributes == null) _Attributes = new CurrencyAttributes();
+        }
+
+        protected override BaseAttributes Attributes
+        {
+            get { return _Attributes; }
+        }
+
+        public Currency(BusinessCore inBusinessCore, int PrimaryKey)
+            : base(inBusinessCore, PrimaryKey)
+        {
+        }
+
+        public Currency(BusinessCore inBusinessCore, ObjectData Data, string Property)
+            : base(inBusinessCore, Data, Property)
+        {
+        }
+
+        public int IDCurrency
+        {
+            get { return _Attributes.IDCurrency; }
+        }
+
+        /// <summary>
+        /// Decimal places of the prices in this currency.
+        /// </summary>
+        public int Decimals
+        {
+            get
+            {
+                CheckAttributes();
+                return _Attributes.Decimals;
+            }
+        }
+    }
+}
