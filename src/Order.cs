@@ -74,10 +74,13 @@ namespace Quaretix.InShop.BusinessLayer
             ISObject.LogHolder.AddNewObjectLog(EnumLogType.CHANGELOG, EnumLogRecordType.DELIVERYSTATECHANGE, logSourceType, templateKey, addInfo, detail, null, null, true);
         }
 
+        /// <summary>
+        /// The ISObject with its new log entries is saved first, while it still exists when the order is deleted.
+        /// </summary>
         protected override void SaveAttrs(bool CheckVersion)
         {
-            base.SaveAttrs(CheckVersion);
             if (ISObject != null) ISObject.Save(CheckVersion);
+            base.SaveAttrs(CheckVersion);
         }
     }
 }
