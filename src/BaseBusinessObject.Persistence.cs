@@ -18,6 +18,11 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		protected const int LOG_PRIORITY_OF_TAG = 3;
 
+		/// <summary>
+		/// The key of a reference that is not set.
+		/// </summary>
+		protected const int INT_NULL_KEY = Int32.MinValue;
+
 		protected BusinessCore _BusinessCore;
 
 		/// <summary>
@@ -232,6 +237,14 @@ namespace Quaretix.InShop.BusinessLayer
 					_SaveState = EnumSaveState.UPDATED;
 			}
 			return value;
+		}
+
+		/// <summary>
+		/// The per-class table of the properties a user may write; null when the class keeps none.
+		/// </summary>
+		protected virtual System.Collections.Concurrent.ConcurrentDictionary<string, bool> getWriteInPropertyTable()
+		{
+			return null;
 		}
 
 		/// <summary>
@@ -531,25 +544,43 @@ namespace Quaretix.InShop.BusinessLayer
 			List<SqlParameter> pars = new List<SqlParameter>();
 			List<string> cols = new List<string>();
 			BusinessConfig.MappedColumn identity = null;
+			// columns left empty are not sent, so that the database's defaults fill them
+			List<BusinessConfig.MappedColumn> unset = new List<BusinessConfig.MappedColumn>();
 			foreach (BusinessConfig.MappedColumn col in config.MappedColumns)
 			{
 				if (col.IsIdentity) { identity = col; continue; }
 				if (GetAttributeField(col) == null) continue;
+				object value = ToDbValue(GetField(col));
+				if (value == DBNull.Value) { unset.Add(col); continue; }
 				cols.Add(col.Name);
-				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
+				pars.Add(new SqlParameter("@" + col.Name, value));
 			}
 			string sql = "INSERT INTO " + config.Table + (cols.Count == 0 ? " DEFAULT VALUES"
 				: " (" + string.Join(", ", cols) + ") VALUES (" + string.Join(", ", cols.Select(c => "@" + c)) + ")");
 			if (identity == null)
-			{
 				Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text, sql, pars.ToArray());
-				return;
-			}
-			object id = Get_Module().DBEngine.ExecuteScalar(CommandType.Text, sql + "; SELECT SCOPE_IDENTITY()", pars.ToArray());
-			if (Attributes.IsLongPrimaryKey)
-				Attributes.SetPrimaryKey(Convert.ToInt64(id));
 			else
-				Attributes.SetPrimaryKey(Convert.ToInt32(id));
+			{
+				object id = Get_Module().DBEngine.ExecuteScalar(CommandType.Text, sql + "; SELECT SCOPE_IDENTITY()", pars.ToArray());
+				if (Attributes.IsLongPrimaryKey)
+					Attributes.SetPrimaryKey(Convert.ToInt64(id));
+				else
+					Attributes.SetPrimaryKey(Convert.ToInt32(id));
+			}
+			if (unset.Count > 0)
+				ReadStoredValues(config, unset);
+		}
+
+		/// <summary>
+		/// Reads the values the database stored in the columns (its defaults) into the attributes.
+		/// </summary>
+		private void ReadStoredValues(BusinessConfig.BusinessObjectConfig config, List<BusinessConfig.MappedColumn> columns)
+		{
+			string sql = "SELECT " + string.Join(", ", columns.Select(c => c.Name)) + " FROM " + config.Table + " WHERE " + GetPrimaryKeyLabel() + " = @pk";
+			using (SqlDataReader reader = Get_Module().DBEngine.ExecuteReader(CommandType.Text, sql, new SqlParameter("@pk", Attributes.GetLongPrimaryKey())))
+				if (reader.Read())
+					for (int i = 0; i < columns.Count; i++)
+						SetAttributeValue(GetAttributeField(columns[i]), reader.GetValue(i));
 		}
 
 		protected virtual void Update()

@@ -6,7 +6,7 @@ namespace Quaretix.InShop.BusinessLayer
     /// <summary>
     /// The shared record of every shop object: its type, unique and external IDs, nest and flags.
     /// </summary>
-    public class ISObject : BaseBusinessObject
+    public partial class ISObject : BaseBusinessObject
     {
         class ISObjectAttributes : BaseAttributes
         {
@@ -17,6 +17,9 @@ namespace Quaretix.InShop.BusinessLayer
             public int IDNest = INT_NULL_KEY;
             public bool IsDeleted = false;
             public bool BuiltIn = false;
+            public long IDStateHolder = INT_NULL_KEY;
+            public long IDLogHolder = INT_NULL_KEY;
+            public int IDDocumentHolder = INT_NULL_KEY;
 
             public override int GetPrimaryKey()
             {

@@ -9,11 +9,15 @@ namespace Quaretix.InShop.BusinessLayer
     /// <summary>
     /// Base of the shop objects that have an ISObject record: a new object gets its record when it is first saved.
     /// </summary>
-    public abstract class ISObjectBase : BaseBusinessObject
+    public abstract partial class ISObjectBase : BaseBusinessObject
     {
         private int _NewISObjectType = Int32.MinValue;
         private string _NewExternalID;
         private ISObject _ISObject;
+
+        protected ISObjectBase()
+        {
+        }
 
         protected ISObjectBase(BusinessCore inBusinessCore)
             : base(inBusinessCore)
@@ -84,10 +88,15 @@ namespace Quaretix.InShop.BusinessLayer
 
         public ISObject ISObject
         {
-            get { return (ISObject)(_ISObject = (ISObject)GetPropertyValue("ISObject", _ISObject, IDISObject)); }
+            get
+            {
+                // a new object has only the record that EnsureISObject prepared, if any
+                if (IDISObject == Int32.MinValue) return _ISObject;
+                return (ISObject)(_ISObject = (ISObject)GetPropertyValue("ISObject", _ISObject, IDISObject));
+            }
         }
 
-        public string UniqueID
+        public virtual string UniqueID
         {
             get { return ISObject != null ? ISObject.UniqueID : null; }
         }
@@ -113,11 +122,13 @@ namespace Quaretix.InShop.BusinessLayer
         {
             if (_SaveState == EnumSaveState.INSERTED && ISObjectAttributes.IDISObject == Int32.MinValue)
             {
-                ISObject isObject = new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
+                ISObject isObject = _ISObject ?? new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
                 isObject.Save();
                 ISObjectAttributes.IDISObject = isObject.IDISObject;
                 _ISObject = isObject;
             }
+            else if (_ISObject != null)
+                _ISObject.Save();
             return IsSignedAsDeleted ? ISObject : null;
         }
 

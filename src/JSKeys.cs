@@ -9,7 +9,11 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     public class JSKeys
     {
-        private readonly List<KeyValuePair<string, string[]>> _Keys = new List<KeyValuePair<string, string[]>>();
+        private readonly List<JSKey> _Keys = new List<JSKey>();
+
+        public JSKeys()
+        {
+        }
 
         public JSKeys(string keys)
         {
@@ -21,19 +25,24 @@ namespace Quaretix.InShop.BusinessLayer
                 string[] values = value.StartsWith("[") && value.EndsWith("]")
                     ? value.Substring(1, value.Length - 2).Split(',')
                     : new[] { value };
-                _Keys.Add(new KeyValuePair<string, string[]>(pair.Substring(0, idx).Trim(), values));
+                Add(new JSKey(pair.Substring(0, idx).Trim(), new List<string>(values), false));
             }
+        }
+
+        public void Add(JSKey key)
+        {
+            _Keys.Add(key);
         }
 
         public bool Matches(BaseBusinessObject o)
         {
-            foreach (var key in _Keys)
+            foreach (JSKey key in _Keys)
             {
-                object v = o.GetValue(key.Key);
+                object v = o.GetValue(key.Name);
                 bool found = false;
-                foreach (string s in key.Value)
+                foreach (string s in key.Values)
                     found |= ValueEquals(v, s.Trim());
-                if (!found) return false;
+                if (found == key.Exclude) return false;
             }
             return true;
         }

@@ -46,6 +46,12 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        internal Language(BusinessCore inBusinessCore, string code)
+            : base(inBusinessCore)
+        {
+            LoadByForeignKeys(new[] { "Code" }, new object[] { code });
+        }
+
         public int IDLanguage
         {
             get { return _Attributes.IDLanguage; }
@@ -58,6 +64,14 @@ namespace Quaretix.InShop.BusinessLayer
                 CheckAttributes();
                 return _Attributes.Code;
             }
+        }
+
+        /// <summary>
+        /// A language is known by its code (en, cs, ...).
+        /// </summary>
+        public override string UniqueID
+        {
+            get { return Code; }
         }
     }
 }

@@ -123,3 +123,199 @@ INSERT INTO dbo.LevelTextVariant (intVariantType, datCreatedOn) VALUES (1, GETDA
 GO
 INSERT INTO dbo.Nest (strCode) VALUES (N'SERVER')
 GO
+
+-- the holders of a shop object's states, change log and documents, on its ISObject record
+ALTER TABLE dbo.ISObject ADD intIDStateHolder bigint NULL, intIDLogHolder bigint NULL, intIDDocumentHolder int NULL
+GO
+
+CREATE TABLE dbo.LogHolder (
+    intIDLogHolder bigint IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.ObjectLog (
+    intIDObjectLog bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDLogHolder bigint NOT NULL,
+    intLogType smallint NOT NULL,
+    intRecordType smallint NOT NULL,
+    intSourceType smallint NOT NULL,
+    strTemplateKey nvarchar(100) NULL,
+    strAddInfo nvarchar(max) NULL,
+    strDetail nvarchar(max) NULL,
+    strPrevValue nvarchar(max) NULL,
+    strNewValue nvarchar(max) NULL,
+    bitInExchange bit NOT NULL,
+    datCreatedOn datetime NULL,
+    intIDAccount int NULL
+)
+GO
+
+-- the documents of a holder (the columns the user requests read)
+CREATE TABLE dbo.DocumentHolder (
+    intIDDocumentHolder int IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.Document (
+    intIDDocument int IDENTITY(1,1) PRIMARY KEY,
+    intIDDocumentHolder int NOT NULL,
+    intUsage smallint NOT NULL DEFAULT 0,
+    datInsertedOn datetime NULL
+)
+GO
+
+-- user requests: their people, addresses, groups, orders and currencies
+CREATE TABLE dbo.PersonalDataHolder (
+    intIDPersonalDataHolder int IDENTITY(1,1) PRIMARY KEY,
+    intHolderType smallint NOT NULL,
+    intIDOwner int NOT NULL
+)
+GO
+
+CREATE TABLE dbo.AccountAddresses (
+    intIDAddress int IDENTITY(1,1) PRIMARY KEY,
+    strPhone nvarchar(255) NULL
+)
+GO
+
+CREATE TABLE dbo.AccountGroup (
+    intIDAccountGroup int IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.GenericGroup (
+    intIDGenericGroup bigint IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.Currencies (
+    intIDCurrency int IDENTITY(1,1) PRIMARY KEY,
+    strCode nvarchar(10) NOT NULL
+)
+GO
+
+CREATE TABLE dbo.Orders (
+    intIDOrder int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL
+)
+GO
+
+CREATE TABLE dbo.UserRequest (
+    intIDUserRequest bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
+    intRequestNumber bigint NULL,
+    intIDAccount int NULL,
+    intIDPersonalDataHolder int NULL,
+    intIDMainAccount int NULL,
+    intIDAssignedToAccount int NULL,
+    intIDAssignedAccountGroup int NULL,
+    intIDGroup bigint NULL,
+    intIDAddress int NULL,
+    intIDOrder int NULL,
+    intIDCurrency int NULL,
+    numRefundSum float NULL,
+    intRequestType smallint NOT NULL,
+    intPeriodType smallint NOT NULL,
+    intPriority smallint NOT NULL,
+    datCreatedOn datetime NULL DEFAULT (GETDATE()),
+    intRequestState smallint NOT NULL,
+    intPrevRequestState smallint NOT NULL,
+    datStateChangedOn datetime NULL,
+    datApprovalStatusChangedOn datetime NULL,
+    datPostponedTo datetime NULL,
+    intApprovalStatus smallint NOT NULL,
+    intSolutionMethod smallint NOT NULL,
+    datSolutionMethodChangedOn datetime NULL,
+    datTerm1 datetime NULL,
+    datTerm2 datetime NULL,
+    datFinalTerm datetime NULL,
+    intInTermStatus smallint NOT NULL,
+    datLastSentToUserOn datetime NULL,
+    datLastSentToAdminOn datetime NULL,
+    strUserEmail nvarchar(255) NULL,
+    strTitle nvarchar(255) NULL,
+    strMessage nvarchar(max) NULL,
+    strDetails nvarchar(max) NULL,
+    strInternalComment nvarchar(max) NULL,
+    strLangCode nvarchar(10) NULL,
+    strDomain nvarchar(255) NULL,
+    strVerificationCode nvarchar(100) NULL,
+    intClass smallint NOT NULL,
+    bitIsClosed bit NOT NULL,
+    datClosedOn datetime NULL,
+    bitConfirmed bit NOT NULL,
+    datConfirmedOn datetime NULL,
+    bitSign1 bit NOT NULL,
+    bitSign2 bit NOT NULL,
+    bitSign3 bit NOT NULL,
+    bitSign4 bit NOT NULL,
+    bitSign5 bit NOT NULL,
+    intSendInfo int NULL
+)
+GO
+
+CREATE TABLE dbo.UserRequestReaction (
+    intIDReaction bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
+    intIDUserRequest bigint NULL,
+    intIDAuthorAccount int NULL,
+    uidGuid uniqueidentifier NOT NULL,
+    intIDPersonalDataHolder int NULL,
+    datCreatedOn datetime NULL DEFAULT (GETDATE()),
+    intReactionType smallint NOT NULL,
+    bitAnswerByAuthor bit NOT NULL,
+    datLastSentToUserOn datetime NULL,
+    datLastSentToAdminOn datetime NULL,
+    strAuthorEmail nvarchar(255) NULL,
+    strTitle nvarchar(255) NULL,
+    strMessage nvarchar(max) NULL,
+    strDetails nvarchar(max) NULL,
+    intClass smallint NOT NULL,
+    bitSign1 bit NOT NULL,
+    bitSign2 bit NOT NULL,
+    bitSign3 bit NOT NULL,
+    bitSign4 bit NOT NULL,
+    bitSign5 bit NOT NULL,
+    intSendInfo int NULL
+)
+GO
+
+CREATE TABLE dbo.UserRequestToISObject (
+    intIDRow bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDUserRequest bigint NOT NULL,
+    intIDISObject int NOT NULL,
+    intBindType smallint NOT NULL,
+    datCreatedOn datetime NULL DEFAULT (GETDATE()),
+    numNumber1 float NULL,
+    numNumber2 float NULL,
+    numNumber3 float NULL,
+    strText1 nvarchar(max) NULL,
+    strText2 nvarchar(max) NULL,
+    strText3 nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE dbo.UserRequestAssignation (
+    intIDRow bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDUserRequest bigint NOT NULL,
+    intIDManagerAccount int NOT NULL,
+    intAssignationType smallint NOT NULL,
+    datAssignedOn datetime NULL DEFAULT (GETDATE()),
+    bitInform bit NOT NULL
+)
+GO
+
+-- the time a notification about a request or a reaction was sent to its user or to the shop
+CREATE PROCEDURE dbo.sp_write_UserRequest_LastSent @intIDUserRequest bigint, @bitToUser bit, @datTime datetime AS
+BEGIN
+    UPDATE dbo.UserRequest SET datLastSentToUserOn = @datTime WHERE intIDUserRequest = @intIDUserRequest AND @bitToUser = 1
+    UPDATE dbo.UserRequest SET datLastSentToAdminOn = @datTime WHERE intIDUserRequest = @intIDUserRequest AND @bitToUser = 0
+END
+GO
+
+CREATE PROCEDURE dbo.sp_write_UserRequestReaction_LastSent @intIDReaction bigint, @bitToUser bit, @datTime datetime AS
+BEGIN
+    UPDATE dbo.UserRequestReaction SET datLastSentToUserOn = @datTime WHERE intIDReaction = @intIDReaction AND @bitToUser = 1
+    UPDATE dbo.UserRequestReaction SET datLastSentToAdminOn = @datTime WHERE intIDReaction = @intIDReaction AND @bitToUser = 0
+END
+GO

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Quaretix.InShop.MicroCore
 {
     /// <summary>
@@ -6,5 +8,6 @@ namespace Quaretix.InShop.MicroCore
     public class ObjectAttributes
     {
         public BaseAttributes Attributes;
+        public List<ObjectAttributes> children;
     }
 }

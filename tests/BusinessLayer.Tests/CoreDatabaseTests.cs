@@ -184,7 +184,7 @@ namespace BusinessLayer.Tests
             ObjectStateKey same = new ObjectStateKey(_Core, key.IDStateKey);
             Assert.True(key.Compare(same));
             Assert.False(key.Compare(null));
-            Assert.False(new ObjectStateKey(_Core, new LogHolder()).Compare(new ObjectStateKey(_Core, new LogHolder())));
+            Assert.False(new ObjectStateKey(_Core, new LogHolder(_Core)).Compare(new ObjectStateKey(_Core, new LogHolder(_Core))));
 
             same.SignedAsDeleted(false);
             Assert.True(same.IsSignedAsDeleted);
