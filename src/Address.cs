@@ -11,7 +11,7 @@ namespace Quaretix.InShop.BusinessLayer
         class AddressAttributes : BaseAttributes
         {
             public int IDAddress = INT_NULL_KEY;
-            public string Phone = String.Empty;
+            public string Email = String.Empty;
 
             public override int GetPrimaryKey()
             {
@@ -56,14 +56,14 @@ namespace Quaretix.InShop.BusinessLayer
             get { return _Attributes.IDAddress; }
         }
 
-        public string Phone
+        public string Email
         {
             get
             {
                 CheckAttributes();
-                return _Attributes.Phone;
+                return _Attributes.Email;
             }
-            set { _Attributes.Phone = SetAttrribute(ref _Attributes.Phone, value); }
+            set { _Attributes.Email = SetAttrribute(ref _Attributes.Email, value); }
         }
     }
 }

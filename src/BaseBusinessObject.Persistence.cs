@@ -257,16 +257,16 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
-		/// The referenced object for a key: the cached one while its key fits, else the object of the property's
-		/// type loaded by the key; null for an empty key.
+		/// The referenced object for a key: the cached one while its key fits (also a new one not stored yet),
+		/// else the object of the property's type loaded by the key; null for an empty key.
 		/// </summary>
 		protected object GetPropertyValue(string propertyName, object current, object key)
 		{
+			BaseBusinessObject cur = current as BaseBusinessObject;
+			if (cur != null && cur.Attributes.GetLongPrimaryKey() == (key == null ? Int32.MinValue : Convert.ToInt64(key)))
+				return cur;
 			if (key == null || Convert.ToInt64(key) == Int32.MinValue)
 				return null;
-			BaseBusinessObject cur = current as BaseBusinessObject;
-			if (cur != null && cur.Attributes.GetLongPrimaryKey() == Convert.ToInt64(key))
-				return cur;
 			Type type = GetPropertyInfo(propertyName).PropertyType;
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), key.GetType() }, null)
 				?? type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), typeof(long) }, null)

@@ -723,7 +723,7 @@ namespace Quaretix.InShop.BusinessLayer
 			set
 			{
 				_Attributes.UserEmail = this.SetAttrribute<string>(ref _Attributes.UserEmail, value, "UserEmail");
-				if (this.Address != null) this.Address.Phone = value;
+				if (this.Address != null) this.Address.Email = value;
 			}
 		}
 
@@ -1042,9 +1042,9 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			get
 			{
-				// The newest assignment of type 0 wins. With no such assignment the result is
+				// The newest assignment of type 1 (CURRENT_MANAGER) wins. With no such assignment the result is
 				// DateTime.MinValue, which never counts as later in the last-change search.
-				UserRequestAssignationCollection assigNations = Assignations.SelectForKeys(new JSKeys("AssignationType:0")) as UserRequestAssignationCollection;
+				UserRequestAssignationCollection assigNations = Assignations.SelectForKeys(new JSKeys("AssignationType:1")) as UserRequestAssignationCollection;
 				UserRequestAssignation lastAssign = null;
 				if (assigNations.Count > 0)
 				{
@@ -1067,8 +1067,8 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			get
 			{
-				// Same as AssignedToAccountOn, but for assignments of type 1.
-				UserRequestAssignationCollection assigNations = Assignations.SelectForKeys(new JSKeys("AssignationType:1")) as UserRequestAssignationCollection;
+				// Same as AssignedToAccountOn, but for assignments of type 0 (MAIN_MANAGER).
+				UserRequestAssignationCollection assigNations = Assignations.SelectForKeys(new JSKeys("AssignationType:0")) as UserRequestAssignationCollection;
 				UserRequestAssignation lastAssign = null;
 				if (assigNations.Count > 0)
 				{
@@ -1767,7 +1767,9 @@ namespace Quaretix.InShop.BusinessLayer
 				sb.Append("DaysCount=" + this.DaysCount.ToString());
 				sb.Append(';');
 				sb.Append("OnlyWorkingDays=" + this.OnlyWorkingDays.ToString());
+				sb.Append(';');
 				sb.Append("SendToMainAccount=(" + this.SendToMainAccount.ToString() + ")");
+				sb.Append(';');
 				sb.Append("SendToShopAdmin=(" + this.SendToShopAdmin.ToString() + ")");
 				return sb.ToString();
 			}
@@ -1863,6 +1865,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 				target.MainAccountChangeAllowedBy = this.MainAccountChangeAllowedBy;
 				target.CloseAllowedBy = this.CloseAllowedBy;
+				target.ReopenAllowedBy = this.ReopenAllowedBy;
 				target.ApprovalStatusSetAllowedBy = this.ApprovalStatusSetAllowedBy;
 				target.ApprovalStatusChangeAllowedBy = this.ApprovalStatusChangeAllowedBy;
 				target.SolutionMethodSetAllowedBy = this.SolutionMethodSetAllowedBy;

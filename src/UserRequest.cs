@@ -1275,7 +1275,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// A change to the personal-data holder alone still marks the reaction CHANGED, even when
+        /// A change to the personal-data holder alone still marks the reaction UPDATED, even when
         /// every other property is unchanged, so a save is not skipped.
         /// </summary>
         protected override EnumSaveState GetPropertiesState()

@@ -174,7 +174,7 @@ GO
 
 CREATE TABLE dbo.AccountAddresses (
     intIDAddress int IDENTITY(1,1) PRIMARY KEY,
-    strPhone nvarchar(255) NULL
+    strEmail nvarchar(255) NULL
 )
 GO
 
