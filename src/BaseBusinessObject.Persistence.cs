@@ -454,7 +454,10 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				EnumSaveState state = GetTotalSaveState();
 				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				{
+					MarkChangedByParts();
 					SaveAttrs(CheckVersion);
+				}
 			}
 			catch
 			{
@@ -483,7 +486,10 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				EnumSaveState state = GetTotalSaveState();
 				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				{
+					MarkChangedByParts();
 					await SaveAttrsAsync(CheckVersion);
+				}
 			}
 			catch
 			{
@@ -495,6 +501,16 @@ namespace Quaretix.InShop.BusinessLayer
 				_saving = false;
 				if (main) _BusinessCore.MainSavingObject = null;
 			}
+		}
+
+		/// <summary>
+		/// An object saved for a change of its parts alone writes its row too, as the parts' new keys may be
+		/// copied into its attributes while they are saved.
+		/// </summary>
+		private void MarkChangedByParts()
+		{
+			if (_SaveState == EnumSaveState.UNCHANGED)
+				_SaveState = EnumSaveState.UPDATED;
 		}
 
 		/// <summary>
@@ -594,6 +610,7 @@ namespace Quaretix.InShop.BusinessLayer
 				sets.Add(col.Name + " = @" + col.Name);
 				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
 			}
+			if (sets.Count == 0) return;
 			pars.Add(new SqlParameter("@pk", Attributes.GetLongPrimaryKey()));
 			Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text,
 				"UPDATE " + config.Table + " SET " + string.Join(", ", sets) + " WHERE " + GetPrimaryKeyLabel() + " = @pk", pars.ToArray());
