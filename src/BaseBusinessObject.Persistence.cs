@@ -583,7 +583,7 @@ namespace Quaretix.InShop.BusinessLayer
 				else
 					Attributes.SetPrimaryKey(Convert.ToInt32(id));
 			}
-			if (unset.Count > 0)
+			if (unset.Count > 0 && config.PrimaryKeyColumn != null)
 				ReadStoredValues(config, unset);
 		}
 

@@ -87,19 +87,9 @@ namespace Quaretix.InShop.BusinessLayer
             get { return _Attributes.IDObjectLog; }
         }
 
-        public EnumLogType LogType
-        {
-            get { CheckAttributes(); return (EnumLogType)_Attributes.LogType; }
-        }
-
         public EnumLogRecordType RecordType
         {
             get { CheckAttributes(); return (EnumLogRecordType)_Attributes.RecordType; }
-        }
-
-        public EnumLogSourceType SourceType
-        {
-            get { CheckAttributes(); return (EnumLogSourceType)_Attributes.SourceType; }
         }
 
         public string TemplateKey
@@ -120,11 +110,6 @@ namespace Quaretix.InShop.BusinessLayer
         public DateTime CreatedOn
         {
             get { CheckAttributes(); return _Attributes.CreatedOn; }
-        }
-
-        public int IDAccount
-        {
-            get { CheckAttributes(); return _Attributes.IDAccount; }
         }
     }
 }
