@@ -18,6 +18,11 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		protected const int LOG_PRIORITY_OF_TAG = 3;
 
+		/// <summary>
+		/// The key of a reference that is not set.
+		/// </summary>
+		protected const int INT_NULL_KEY = Int32.MinValue;
+
 		protected BusinessCore _BusinessCore;
 
 		/// <summary>
@@ -235,6 +240,14 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
+		/// The per-class table of the properties a user may write; null when the class keeps none.
+		/// </summary>
+		protected virtual System.Collections.Concurrent.ConcurrentDictionary<string, bool> getWriteInPropertyTable()
+		{
+			return null;
+		}
+
+		/// <summary>
 		/// Sets the key of a referenced object and returns the object.
 		/// </summary>
 		protected object SetProperty<T>(object current, object value, ref T key, T newKey, [CallerMemberName] string propertyName = "")
@@ -244,16 +257,16 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
-		/// The referenced object for a key: the cached one while its key fits, else the object of the property's
-		/// type loaded by the key; null for an empty key.
+		/// The referenced object for a key: the cached one while its key fits (also a new one not stored yet),
+		/// else the object of the property's type loaded by the key; null for an empty key.
 		/// </summary>
 		protected object GetPropertyValue(string propertyName, object current, object key)
 		{
+			BaseBusinessObject cur = current as BaseBusinessObject;
+			if (cur != null && cur.Attributes.GetLongPrimaryKey() == (key == null ? Int32.MinValue : Convert.ToInt64(key)))
+				return cur;
 			if (key == null || Convert.ToInt64(key) == Int32.MinValue)
 				return null;
-			BaseBusinessObject cur = current as BaseBusinessObject;
-			if (cur != null && cur.Attributes.GetLongPrimaryKey() == Convert.ToInt64(key))
-				return cur;
 			Type type = GetPropertyInfo(propertyName).PropertyType;
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), key.GetType() }, null)
 				?? type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), typeof(long) }, null)
@@ -441,7 +454,10 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				EnumSaveState state = GetTotalSaveState();
 				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				{
+					MarkChangedByParts();
 					SaveAttrs(CheckVersion);
+				}
 			}
 			catch
 			{
@@ -470,7 +486,10 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				EnumSaveState state = GetTotalSaveState();
 				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				{
+					MarkChangedByParts();
 					await SaveAttrsAsync(CheckVersion);
+				}
 			}
 			catch
 			{
@@ -482,6 +501,16 @@ namespace Quaretix.InShop.BusinessLayer
 				_saving = false;
 				if (main) _BusinessCore.MainSavingObject = null;
 			}
+		}
+
+		/// <summary>
+		/// An object saved for a change of its parts alone writes its row too, as the parts' new keys may be
+		/// copied into its attributes while they are saved.
+		/// </summary>
+		private void MarkChangedByParts()
+		{
+			if (_SaveState == EnumSaveState.UNCHANGED)
+				_SaveState = EnumSaveState.UPDATED;
 		}
 
 		/// <summary>
@@ -531,25 +560,43 @@ namespace Quaretix.InShop.BusinessLayer
 			List<SqlParameter> pars = new List<SqlParameter>();
 			List<string> cols = new List<string>();
 			BusinessConfig.MappedColumn identity = null;
+			// columns left empty are not sent, so that the database's defaults fill them
+			List<BusinessConfig.MappedColumn> unset = new List<BusinessConfig.MappedColumn>();
 			foreach (BusinessConfig.MappedColumn col in config.MappedColumns)
 			{
 				if (col.IsIdentity) { identity = col; continue; }
 				if (GetAttributeField(col) == null) continue;
+				object value = ToDbValue(GetField(col));
+				if (value == DBNull.Value) { unset.Add(col); continue; }
 				cols.Add(col.Name);
-				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
+				pars.Add(new SqlParameter("@" + col.Name, value));
 			}
 			string sql = "INSERT INTO " + config.Table + (cols.Count == 0 ? " DEFAULT VALUES"
 				: " (" + string.Join(", ", cols) + ") VALUES (" + string.Join(", ", cols.Select(c => "@" + c)) + ")");
 			if (identity == null)
-			{
 				Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text, sql, pars.ToArray());
-				return;
-			}
-			object id = Get_Module().DBEngine.ExecuteScalar(CommandType.Text, sql + "; SELECT SCOPE_IDENTITY()", pars.ToArray());
-			if (Attributes.IsLongPrimaryKey)
-				Attributes.SetPrimaryKey(Convert.ToInt64(id));
 			else
-				Attributes.SetPrimaryKey(Convert.ToInt32(id));
+			{
+				object id = Get_Module().DBEngine.ExecuteScalar(CommandType.Text, sql + "; SELECT SCOPE_IDENTITY()", pars.ToArray());
+				if (Attributes.IsLongPrimaryKey)
+					Attributes.SetPrimaryKey(Convert.ToInt64(id));
+				else
+					Attributes.SetPrimaryKey(Convert.ToInt32(id));
+			}
+			if (unset.Count > 0 && config.PrimaryKeyColumn != null)
+				ReadStoredValues(config, unset);
+		}
+
+		/// <summary>
+		/// Reads the values the database stored in the columns (its defaults) into the attributes.
+		/// </summary>
+		private void ReadStoredValues(BusinessConfig.BusinessObjectConfig config, List<BusinessConfig.MappedColumn> columns)
+		{
+			string sql = "SELECT " + string.Join(", ", columns.Select(c => c.Name)) + " FROM " + config.Table + " WHERE " + GetPrimaryKeyLabel() + " = @pk";
+			using (SqlDataReader reader = Get_Module().DBEngine.ExecuteReader(CommandType.Text, sql, new SqlParameter("@pk", Attributes.GetLongPrimaryKey())))
+				if (reader.Read())
+					for (int i = 0; i < columns.Count; i++)
+						SetAttributeValue(GetAttributeField(columns[i]), reader.GetValue(i));
 		}
 
 		protected virtual void Update()
@@ -563,6 +610,7 @@ namespace Quaretix.InShop.BusinessLayer
 				sets.Add(col.Name + " = @" + col.Name);
 				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
 			}
+			if (sets.Count == 0) return;
 			pars.Add(new SqlParameter("@pk", Attributes.GetLongPrimaryKey()));
 			Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text,
 				"UPDATE " + config.Table + " SET " + string.Join(", ", sets) + " WHERE " + GetPrimaryKeyLabel() + " = @pk", pars.ToArray());

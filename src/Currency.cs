@@ -12,6 +12,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             public int IDCurrency = INT_NULL_KEY;
             public int Decimals = 2;
+            public string Code = String.Empty;
 
             public override int GetPrimaryKey()
             {
@@ -61,6 +62,23 @@ namespace Quaretix.InShop.BusinessLayer
                 CheckAttributes();
                 return _Attributes.Decimals;
             }
+        }
+
+        public string Code
+        {
+            get
+            {
+                CheckAttributes();
+                return _Attributes.Code;
+            }
+        }
+
+        /// <summary>
+        /// The amount with the currency's decimals, as the current culture writes numbers, and the currency code.
+        /// </summary>
+        public string FormatPrice(double value)
+        {
+            return value.ToString("N" + Decimals) + " " + Code;
         }
     }
 }

@@ -1,35 +1,106 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
-using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
     /// The change log of an object, and where its entries come from.
     /// </summary>
-    public class LogHolder
+    public class LogHolder : BaseBusinessObject
     {
-        private class LogEntry
+        class LogHolderAttributes : BaseAttributes
         {
-            public EnumLogType LogType;
-            public EnumLogRecordType RecordType;
-            public EnumLogSourceType SourceType;
-            public string TemplateKey;
-            public string AddInfo;
-            public string Detail;
-            public object PrevValue;
-            public object NewValue;
-            public DateTime CreatedOn;
+            public long IDLogHolder = INT_NULL_KEY;
+
+            public override bool IsLongPrimaryKey
+            {
+                get { return true; }
+            }
+
+            public override long GetLongPrimaryKey()
+            {
+                return IDLogHolder;
+            }
+
+            public override void SetPrimaryKey(long Value)
+            {
+                IDLogHolder = Value;
+            }
         }
 
-        private readonly List<LogEntry> _NewEntries = new List<LogEntry>();
+        LogHolderAttributes _Attributes;
+        ObjectLogCollection _ObjectLog;
+
+        protected override void CreateAttributes()
+        {
+            if (_Attributes == null) _Attributes = new LogHolderAttributes();
+        }
+
+        protected override BaseAttributes Attributes
+        {
+            get { return _Attributes; }
+        }
+
+        public LogHolder(BusinessCore inBusinessCore)
+            : base(inBusinessCore)
+        {
+        }
+
+        public LogHolder(BusinessCore inBusinessCore, long PrimaryKey)
+            : base(inBusinessCore, PrimaryKey)
+        {
+        }
+
+        public LogHolder(BusinessCore inBusinessCore, ObjectData Data, string Property)
+            : base(inBusinessCore, Data, Property)
+        {
+        }
+
+        public long IDLogHolder
+        {
+            get { return _Attributes.IDLogHolder; }
+        }
 
         /// <summary>
-        /// The ISObject whose log this is; its save stores the new entries.
+        /// The entries of the log, oldest first.
+        /// </summary>
+        public ObjectLogCollection ObjectLog
+        {
+            get
+            {
+                if (_ObjectLog == null)
+                {
+                    _ObjectLog = new ObjectLogCollection(_BusinessCore, "ObjectLogOfHolder", this);
+                    RegisterInnerCollection(_ObjectLog);
+                }
+                return _ObjectLog;
+            }
+        }
+
+        /// <summary>
+        /// The ISObject record whose log this is.
         /// </summary>
         internal ISObject Owner { get; set; }
+
+        /// <summary>
+        /// Adds an entry by the current account; it is stored when the holder is saved. markOwnerChanged marks the
+        /// ISObject record changed, so that the save of its object stores the entry.
+        /// </summary>
+        public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string templateKey,
+            string addInfo, string detail, object prevValue, object newValue, bool markOwnerChanged)
+        {
+            ObjectLog.Add(new ObjectLog(_BusinessCore, this, logType, recordType, sourceType, templateKey, addInfo, detail,
+                prevValue != null ? prevValue.ToString() : null, newValue != null ? newValue.ToString() : null, _BusinessCore.ForExchange));
+            if (markOwnerChanged && Owner != null)
+                Owner.MarkUpdated();
+        }
+
+        protected override void SaveAttrs(bool CheckVersion)
+        {
+            base.SaveAttrs(CheckVersion);
+            if (_ObjectLog != null)
+                _ObjectLog.SaveCollection(CheckVersion);
+        }
 
         public static string GetComputerName()
         {
@@ -39,39 +110,6 @@ namespace Quaretix.InShop.BusinessLayer
         public static string GetUserName()
         {
             return Environment.UserName;
-        }
-
-        /// <summary>
-        /// Adds an entry that is stored with the next save of the ISObject; markOwnerChanged marks the ISObject
-        /// UPDATED, so that saving its object stores the entry.
-        /// </summary>
-        public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string templateKey, string addInfo, string detail, object prevValue, object newValue, bool markOwnerChanged)
-        {
-            _NewEntries.Add(new LogEntry { LogType = logType, RecordType = recordType, SourceType = sourceType, TemplateKey = templateKey,
-                AddInfo = addInfo, Detail = detail, PrevValue = prevValue, NewValue = newValue, CreatedOn = DateTime.Now });
-            if (markOwnerChanged && Owner != null) Owner.MarkUpdated();
-        }
-
-        /// <summary>
-        /// Writes the entries added since the last save.
-        /// </summary>
-        internal void SaveNewEntries(DBEngine dbEngine, int idISObject)
-        {
-            foreach (LogEntry e in _NewEntries)
-                dbEngine.ExecuteNonQuery(CommandType.Text,
-                    "INSERT INTO ObjectLog (intIDISObject, intLogType, intRecordType, intSourceType, strTemplateKey, strAddInfo, strDetail, strPrevValue, strNewValue, datCreatedOn) " +
-                    "VALUES (@IDISObject, @LogType, @RecordType, @SourceType, @TemplateKey, @AddInfo, @Detail, @PrevValue, @NewValue, @CreatedOn)",
-                    new SqlParameter("@IDISObject", idISObject), new SqlParameter("@LogType", (short)e.LogType),
-                    new SqlParameter("@RecordType", (short)e.RecordType), new SqlParameter("@SourceType", (short)e.SourceType),
-                    new SqlParameter("@TemplateKey", DbText(e.TemplateKey)), new SqlParameter("@AddInfo", DbText(e.AddInfo)),
-                    new SqlParameter("@Detail", DbText(e.Detail)), new SqlParameter("@PrevValue", DbText(e.PrevValue)),
-                    new SqlParameter("@NewValue", DbText(e.NewValue)), new SqlParameter("@CreatedOn", e.CreatedOn));
-            _NewEntries.Clear();
-        }
-
-        private static object DbText(object value)
-        {
-            return value != null ? (object)value.ToString() : DBNull.Value;
         }
     }
 }

@@ -35,6 +35,16 @@ namespace Quaretix.InShop.BusinessLayer
             get { return _Attributes; }
         }
 
+        public Order(BusinessCore inBusinessCore)
+            : base((int)ISObjectTypeEnum.ORDER, inBusinessCore)
+        {
+        }
+
+        public Order(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.ORDER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public Order(BusinessCore inBusinessCore, int PrimaryKey)
             : base(inBusinessCore, PrimaryKey)
         {
@@ -70,6 +80,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         private void AddDeliveryLog(EnumLogSourceType logSourceType, string templateKey, string addInfo, string detail)
         {
+            EnsureLogHolder();
             RegisterInnerObject(ISObject);
             ISObject.LogHolder.AddNewObjectLog(EnumLogType.CHANGELOG, EnumLogRecordType.DELIVERYSTATECHANGE, logSourceType, templateKey, addInfo, detail, null, null, true);
         }

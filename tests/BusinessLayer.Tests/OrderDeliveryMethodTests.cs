@@ -45,7 +45,7 @@ namespace BusinessLayer.Tests
         private string[] Logs(Order order)
         {
             using (SqlDataReader r = _Core.DBEngineMod.ExecuteReader(CommandType.Text,
-                "SELECT strTemplateKey, strAddInfo, strDetail FROM ObjectLog WHERE intIDISObject = @i AND intRecordType = @t ORDER BY intIDObjectLog",
+                "SELECT l.strTemplateKey, l.strAddInfo, l.strDetail FROM ObjectLog l JOIN ISObject i ON i.intIDLogHolder = l.intIDLogHolder WHERE i.intIDISObject = @i AND l.intRecordType = @t ORDER BY l.intIDObjectLog",
                 new SqlParameter("@i", order.IDISObject), new SqlParameter("@t", (short)EnumLogRecordType.DELIVERYSTATECHANGE)))
             {
                 var res = new System.Collections.Generic.List<string>();
