@@ -281,6 +281,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		protected virtual EnumSaveState GetPropertiesState()
 		{
+			RegisterInnerObjects();
 			foreach (BaseBusinessObject o in _innerObjects)
 				if (o != null && o.GetTotalSaveState() != EnumSaveState.UNCHANGED && o.GetTotalSaveState() != EnumSaveState.UNREAD)
 					return EnumSaveState.UPDATED;
@@ -288,6 +289,13 @@ namespace Quaretix.InShop.BusinessLayer
 				if (c != null && c.GetTotalSaveState() != EnumSaveState.UNCHANGED)
 					return EnumSaveState.UPDATED;
 			return EnumSaveState.UNCHANGED;
+		}
+
+		/// <summary>
+		/// Registers the inner objects and collections whose changes make this object changed.
+		/// </summary>
+		protected virtual void RegisterInnerObjects()
+		{
 		}
 
 		protected void RegisterInnerObject(BaseBusinessObject o)
@@ -440,7 +448,7 @@ namespace Quaretix.InShop.BusinessLayer
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
-				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				if ((state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD) || (state == EnumSaveState.UNCHANGED && IsSaveUnchagedNeeded()))
 					SaveAttrs(CheckVersion);
 			}
 			catch
@@ -469,7 +477,7 @@ namespace Quaretix.InShop.BusinessLayer
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
-				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				if ((state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD) || (state == EnumSaveState.UNCHANGED && IsSaveUnchagedNeeded()))
 					await SaveAttrsAsync(CheckVersion);
 			}
 			catch
@@ -482,6 +490,14 @@ namespace Quaretix.InShop.BusinessLayer
 				_saving = false;
 				if (main) _BusinessCore.MainSavingObject = null;
 			}
+		}
+
+		/// <summary>
+		/// True when an object without changes is still saved (its SaveAttrs runs); none by default.
+		/// </summary>
+		public virtual bool IsSaveUnchagedNeeded()
+		{
+			return false;
 		}
 
 		/// <summary>

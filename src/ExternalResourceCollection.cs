@@ -3,7 +3,6 @@ using Quaretix.InShop.MicroCore;
 using System.IO;
 using CM = Quaretix.InShop.ConfigManager;
 using Quaretix.InShop.DatabaseLayer;
-using UrlPath;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
@@ -270,7 +269,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// Typ použití url
 		/// </summary>
-		public Int16 UsageType = (Int16)ExternalResource.EnumUsageType.Any;
+		public Int16 UsageType = (Int16)ExternalResource.EnumUsageType.UNDEFINED;
 
 
 		// Konkretni prirazeni resource

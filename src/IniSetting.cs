@@ -121,7 +121,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 this.CheckAttributes("SettingLevel");
                 Int16 a = this._Attributes.SettingLevel;
-                this.SetAttrribute(ref a, (Int16)value, "SettingLevel");
+                this._Attributes.SettingLevel = this.SetAttrribute(ref a, (Int16)value, "SettingLevel");
             }
         }
 
@@ -363,9 +363,9 @@ namespace Quaretix.InShop.BusinessLayer
                 item.Value = value;
                 this.MerchantAttrs.Add(item);
             }
-            // The cached merged view is patched only if it has already been built. Otherwise it is
-            // built fresh on next read.
-            if (this._AllAttrs != null)
+            // The cached merged view is patched only if it has already been built and no forced
+            // value hides the merchant one. Otherwise it is built fresh on next read.
+            if (this._AllAttrs != null && this.ForcedAttrs.FindByName(name) == null)
             {
                 this._AllAttrs[name] = value;
             }
@@ -374,11 +374,11 @@ namespace Quaretix.InShop.BusinessLayer
         public void RemoveMerchantAttr(string name)
         {
             SettingAttrs item = this.MerchantAttrs.FindByName(name);
-            // The entry is removed from the merchant collection and the name is dropped from the
-            // merged cache.
+            // The entry is removed from the merchant collection and the merged cache is dropped, so
+            // that a basic or forced value of the name shows again.
             this.MerchantAttrs.Remove(item);
             if (_AllAttrs != null)
-                this._AllAttrs.Remove(name);
+                this._AllAttrs = null;
         }
 
         public void SetForcedAttr(string name, string value)
@@ -495,14 +495,14 @@ namespace Quaretix.InShop.BusinessLayer
             for (int i = 0; i < this.BasicAttrs.Count; i++)
             {
                 SettingAttrs p = this.BasicAttrs[i];
-                SettingAttrs n = new SettingAttrs(this._BusinessCore, this, EnumSettingLevel.BASIC);
+                SettingAttrs n = new SettingAttrs(this._BusinessCore, dest, EnumSettingLevel.BASIC);
                 dest.BasicAttrs.Add(n);
                 p.CloneItem(n);
             }
             for (int i = 0; i < this.MerchantAttrs.Count; i++)
             {
                 SettingAttrs p = this.MerchantAttrs[i];
-                SettingAttrs n = new SettingAttrs(this._BusinessCore, this, EnumSettingLevel.MERCHANT);
+                SettingAttrs n = new SettingAttrs(this._BusinessCore, dest, EnumSettingLevel.MERCHANT);
                 dest.MerchantAttrs.Add(n);
                 p.CloneItem(n);
             }

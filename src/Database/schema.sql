@@ -123,3 +123,147 @@ INSERT INTO dbo.LevelTextVariant (intVariantType, datCreatedOn) VALUES (1, GETDA
 GO
 INSERT INTO dbo.Nest (strCode) VALUES (N'SERVER')
 GO
+
+-- settings, documents, external resources and communication
+
+CREATE TABLE dbo.SettingHolder (
+    intIDSettingHolder int IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.SettingAttrs (
+    intIDRow int IDENTITY(1,1) PRIMARY KEY,
+    intIDSettingHolder int NOT NULL,
+    intSettingLevel smallint NOT NULL,
+    strName nvarchar(255) NOT NULL,
+    strValue nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE dbo.DocumentHolder (
+    intIDDocumentHolder int IDENTITY(1,1) PRIMARY KEY
+)
+GO
+
+CREATE TABLE dbo.Document (
+    intIDDocument int IDENTITY(1,1) PRIMARY KEY,
+    intIDDocumentHolder int NULL,
+    uidGuid uniqueidentifier NOT NULL,
+    intUsage smallint NOT NULL,
+    strCode nvarchar(100) NULL,
+    strName nvarchar(255) NULL,
+    strMimetype nvarchar(100) NULL,
+    intDataLength bigint NULL,
+    intDataHash bigint NULL,
+    intImgWidth int NULL,
+    intImgHeight int NULL,
+    datVideoLength datetime NULL,
+    datInsertedOn datetime NULL,
+    datChangedOn datetime NULL,
+    bitExchangeEnabled bit NOT NULL,
+    bitDeleteDisabled bit NOT NULL,
+    bitSign1 bit NOT NULL,
+    bitSign2 bit NOT NULL,
+    bitSign3 bit NOT NULL,
+    strText1 nvarchar(max) NULL,
+    strText2 nvarchar(max) NULL,
+    strText3 nvarchar(max) NULL,
+    numNumber1 float NULL,
+    numNumber2 float NULL,
+    numNumber3 float NULL,
+    strLangCode nvarchar(10) NULL,
+    blobData varbinary(max) NULL
+)
+GO
+
+CREATE PROCEDURE dbo.sp_Document_LoadBlob @intIDDocument int
+AS
+BEGIN
+    SELECT blobData FROM dbo.Document WHERE intIDDocument = @intIDDocument
+END
+GO
+
+CREATE PROCEDURE dbo.sp_Document_SaveBlob @intIDDocument int, @blobData varbinary(max), @intDataHash bigint, @intDataLength bigint
+AS
+BEGIN
+    UPDATE dbo.Document SET blobData = @blobData, intDataHash = @intDataHash, intDataLength = @intDataLength WHERE intIDDocument = @intIDDocument
+END
+GO
+
+CREATE TABLE dbo.ExternalResource (
+    intIDExternalResource bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDParentResource bigint NULL,
+    strUrl nvarchar(2000) NOT NULL,
+    strSourceData nvarchar(max) NULL,
+    intResourceType smallint NOT NULL,
+    intUrlType smallint NOT NULL,
+    intAllowance smallint NOT NULL,
+    intInputMethod smallint NOT NULL,
+    bitProtected bit NOT NULL,
+    datInsertedOn datetime NULL,
+    datAllowanceChangedOn datetime NULL,
+    datLastUsedOn datetime NULL
+)
+GO
+
+CREATE TABLE dbo.ExternalResourceUsage (
+    intIDUsage bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDExternalResource bigint NOT NULL,
+    intUsageType smallint NOT NULL,
+    intIDISObjectType int NULL,
+    strUniqueID nvarchar(100) NULL,
+    strPath nvarchar(1000) NULL,
+    datInsertedOn datetime NULL
+)
+GO
+
+-- A new child resource was added under its parent: the parent's other children of the same type whose URL
+-- begins with the child's URL move under the child.
+CREATE PROCEDURE dbo.sp_move_ExternalResources @intIDTargetResource bigint
+AS
+BEGIN
+    DECLARE @intIDParent bigint
+    DECLARE @intResourceType smallint
+    DECLARE @strUrl nvarchar(2000)
+    SELECT @intIDParent = intIDParentResource, @intResourceType = intResourceType, @strUrl = strUrl
+        FROM dbo.ExternalResource WHERE intIDExternalResource = @intIDTargetResource
+    UPDATE dbo.ExternalResource SET intIDParentResource = @intIDTargetResource
+        WHERE intIDParentResource = @intIDParent AND intResourceType = @intResourceType
+        AND intIDExternalResource <> @intIDTargetResource AND LEFT(strUrl, LEN(@strUrl)) = @strUrl
+END
+GO
+
+CREATE TABLE dbo.CommHolder (
+    intIDCommHolder int IDENTITY(1,1) PRIMARY KEY,
+    intHolderType smallint NOT NULL
+)
+GO
+
+CREATE TABLE dbo.CommRequest (
+    intIDCommRequest int IDENTITY(1,1) PRIMARY KEY,
+    intIDCommHolder int NULL
+)
+GO
+
+CREATE TABLE dbo.CommRequestLog (
+    intIDCommRequestLog int IDENTITY(1,1) PRIMARY KEY,
+    intIDCommRequest int NULL,
+    uidGuid uniqueidentifier NOT NULL,
+    intType smallint NOT NULL,
+    datCreatedOn datetime NULL,
+    datFinishedOn datetime NULL,
+    strMessage nvarchar(max) NULL,
+    strDetails nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE dbo.CommService (
+    intIDCommService int IDENTITY(1,1) PRIMARY KEY,
+    intIDISObject int NULL,
+    intIDSettingHolder int NULL,
+    strCode nvarchar(50) NOT NULL,
+    strName nvarchar(255) NULL,
+    strClassName nvarchar(255) NULL,
+    strAssembly nvarchar(255) NULL
+)
+GO

@@ -17,15 +17,22 @@ namespace Quaretix.InShop.MicroCore
             public BaseModule ProductBase;
         }
 
+        public class PricesModules
+        {
+            public BaseModule PriceList;
+        }
+
         public class CatalogueModules
         {
             public ProductsModules Products = new ProductsModules();
+            public PricesModules Prices = new PricesModules();
         }
 
         public MicroCoreModules(DBEngine dbEngine)
         {
             Bases.BaseModule = new BaseModule(dbEngine);
             Catalogue.Products.ProductBase = new BaseModule(dbEngine);
+            Catalogue.Prices.PriceList = new BaseModule(dbEngine);
         }
 
         public BasesModules Bases = new BasesModules();

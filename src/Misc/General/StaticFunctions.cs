@@ -35,9 +35,12 @@ namespace Quaretix.InShop.Misc.General
             return Int64.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defValue;
         }
 
+        /// <summary>
+        /// Both decimal separators are accepted; text that is no number throws.
+        /// </summary>
         public static double ConvertToDouble(string value)
         {
-            return ConvertToDouble(value, 0);
+            return Double.Parse(value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         public static double ConvertToDouble(string value, double defValue)
