@@ -599,7 +599,7 @@ namespace Quaretix.InShop.BusinessLayer
                     this._dataLoaded = true;
                     this._blobData = value;
 					this._blobDataChanged = true;
-                    byte[] data = this._blobData.ToArray();
+                    byte[] data = this._blobData == null ? new byte[0] : this._blobData.ToArray();
 					// Hash and length are always recomputed from the new bytes, which is why their
 					// setters are private.
 					this.DataHash = evalHashCode(data);
@@ -723,8 +723,8 @@ namespace Quaretix.InShop.BusinessLayer
         private void SaveBlobData()
         {
             // Content, hash and length are written together so the stored hash always matches the
-            // stored bytes.
-            WriteBlobData("blobData", "intDataHash", "intDataLength", this._blobData.ToArray(), this.DataHash);
+            // stored bytes; cleared content is stored empty.
+            WriteBlobData("blobData", "intDataHash", "intDataLength", this._blobData == null ? new byte[0] : this._blobData.ToArray(), this.DataHash);
             this._blobDataChanged = false;
         }
         #endregion
@@ -795,6 +795,12 @@ namespace Quaretix.InShop.BusinessLayer
             base.SaveAttrs(CheckVersion);
             // Attributes are saved first and the blob afterwards, only when Data was assigned
             // since the last save.
+            if (this._blobDataChanged) this.SaveBlobData();
+        }
+
+        protected override async Task SaveAttrsAsync(bool CheckVersion)
+        {
+            await base.SaveAttrsAsync(CheckVersion);
             if (this._blobDataChanged) this.SaveBlobData();
         }
     }
