@@ -244,16 +244,16 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
-		/// The referenced object for a key: the cached one while its key fits, else the object of the property's
-		/// type loaded by the key; null for an empty key.
+		/// The referenced object for a key: the cached one while its key fits (also an unsaved one while the key is
+		/// empty), else the object of the property's type loaded by the key; null for an empty key.
 		/// </summary>
 		protected object GetPropertyValue(string propertyName, object current, object key)
 		{
+			BaseBusinessObject cur = current as BaseBusinessObject;
+			if (cur != null && key != null && cur.Attributes.GetLongPrimaryKey() == Convert.ToInt64(key))
+				return cur;
 			if (key == null || Convert.ToInt64(key) == Int32.MinValue)
 				return null;
-			BaseBusinessObject cur = current as BaseBusinessObject;
-			if (cur != null && cur.Attributes.GetLongPrimaryKey() == Convert.ToInt64(key))
-				return cur;
 			Type type = GetPropertyInfo(propertyName).PropertyType;
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), key.GetType() }, null)
 				?? type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(BusinessCore), typeof(long) }, null)

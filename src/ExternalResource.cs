@@ -329,16 +329,15 @@ namespace Quaretix.InShop.BusinessLayer
 	protected override BaseAttributes Attributes { get { return _Attributes; } }
 
 	/// <summary>
-	/// An unsaved parent is saved first so that its new key can be written into IDParentResource
-	/// before this row is stored.
+	/// An unsaved parent is saved first, and its key (also one given by another child's save) is
+	/// written into IDParentResource before this row is stored.
 	/// </summary>
 	protected override void SaveAttrs(bool CheckVersion)
 	{
 	    if ((_ParentResource != null) && (_ParentResource.IsInserted))
-	    {
 		_ParentResource.Save();
+	    if (_ParentResource != null)
 		_Attributes.IDParentResource = _ParentResource.IDExternalResource;
-	    }
 
 	    base.SaveAttrs(CheckVersion);
 
@@ -349,10 +348,9 @@ namespace Quaretix.InShop.BusinessLayer
 	protected override async Task SaveAttrsAsync(bool CheckVersion)
 	{
 	    if ((_ParentResource != null) && (_ParentResource.IsInserted))
-	    {
 		await _ParentResource.SaveAsync();
+	    if (_ParentResource != null)
 		_Attributes.IDParentResource = _ParentResource.IDExternalResource;
-	    }
 
 	    await base.SaveAttrsAsync(CheckVersion);
 

@@ -62,14 +62,11 @@ namespace Quaretix.InShop.BusinessLayer
 				// Order must match propValues below one to one.
 				string[] propNames = new string[] { "intIDExternalResource", "intUsageType", "intIDISObjectType", "strUniqueID", "strPath" };
 				object IDISObjectType = null;
-				string UniqueID = null;
+				string UniqueID = string.Empty;
 				if (inISObjectBase != null)
 				{
 					IDISObjectType = inISObjectBase.ISObject.IDISObjectType;
 					UniqueID = inISObjectBase.UniqueID;
-					// With a shop object the path is cleared, so the lookup matches by object type
-					// and UniqueID with an empty path rather than by the passed path.
-					inPath = String.Empty;
 				}
 				object[] propValues = new object[] { inExternalResource.IDExternalResource, usageType, IDISObjectType, UniqueID, inPath };
 				try
@@ -250,22 +247,20 @@ namespace Quaretix.InShop.BusinessLayer
 		#region Save
 		protected override void SaveAttrs(bool CheckVersion)
 		{
-			// An unsaved resource is saved first so its new ID can be copied in before this row is
-			// written; saving the other way round would store the old ID.
+			// An unsaved resource is saved first and its ID (also one given by another usage's save)
+			// is copied in before this row is written; saving the other way round would store the old ID.
 			if (_ExternalResource != null && _ExternalResource.IsInserted)
-			{
 				_ExternalResource.Save();
+			if (_ExternalResource != null)
 				_Attributes.IDExternalResource = _ExternalResource.IDExternalResource;
-			}
 			base.SaveAttrs(CheckVersion);
 		}
 		protected override async Task SaveAttrsAsync(bool CheckVersion)
 		{
 			if (_ExternalResource != null && _ExternalResource.IsInserted)
-			{
 				await _ExternalResource.SaveAsync();
+			if (_ExternalResource != null)
 				_Attributes.IDExternalResource = _ExternalResource.IDExternalResource;
-			}
 			await base.SaveAttrsAsync(CheckVersion);
 		}
 		#endregion
