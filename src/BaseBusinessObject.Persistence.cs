@@ -294,6 +294,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		protected virtual EnumSaveState GetPropertiesState()
 		{
+			RegisterInnerObjects();
 			foreach (BaseBusinessObject o in _innerObjects)
 				if (o != null && o.GetTotalSaveState() != EnumSaveState.UNCHANGED && o.GetTotalSaveState() != EnumSaveState.UNREAD)
 					return EnumSaveState.UPDATED;
@@ -301,6 +302,13 @@ namespace Quaretix.InShop.BusinessLayer
 				if (c != null && c.GetTotalSaveState() != EnumSaveState.UNCHANGED)
 					return EnumSaveState.UPDATED;
 			return EnumSaveState.UNCHANGED;
+		}
+
+		/// <summary>
+		/// Registers the inner objects and collections whose changes make this object changed.
+		/// </summary>
+		protected virtual void RegisterInnerObjects()
+		{
 		}
 
 		protected void RegisterInnerObject(BaseBusinessObject o)
@@ -453,7 +461,7 @@ namespace Quaretix.InShop.BusinessLayer
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
-				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				if ((state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD) || (state == EnumSaveState.UNCHANGED && IsSaveUnchagedNeeded()))
 				{
 					MarkChangedByParts();
 					SaveAttrs(CheckVersion);
@@ -485,7 +493,7 @@ namespace Quaretix.InShop.BusinessLayer
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
-				if (state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD)
+				if ((state != EnumSaveState.UNCHANGED && state != EnumSaveState.UNREAD) || (state == EnumSaveState.UNCHANGED && IsSaveUnchagedNeeded()))
 				{
 					MarkChangedByParts();
 					await SaveAttrsAsync(CheckVersion);
@@ -511,6 +519,14 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			if (_SaveState == EnumSaveState.UNCHANGED)
 				_SaveState = EnumSaveState.UPDATED;
+		}
+
+		/// <summary>
+		/// True when an object without changes is still saved (its SaveAttrs runs); none by default.
+		/// </summary>
+		public virtual bool IsSaveUnchagedNeeded()
+		{
+			return false;
 		}
 
 		/// <summary>

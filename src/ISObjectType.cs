@@ -3,19 +3,18 @@ using System;
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
-    /// A type of shop objects: its ISObjectTypeEnum value and the class of its objects (null when the library
-    /// has no class of that name).
+    /// A type of shop objects: its stored code and the class of its objects (null when the library has none).
     /// </summary>
     public class ISObjectType
     {
-        public ISObjectType(int idISObjectType)
+        public ISObjectType(int idISObjectType, Type objectType)
         {
             IDISObjectType = idISObjectType;
-            ObjectClass = typeof(ISObjectType).Assembly.GetType(typeof(ISObjectType).Namespace + "." + ((ISObjectTypeEnum)idISObjectType).ToString(), false, true);
+            ObjectType = objectType;
         }
 
         public int IDISObjectType { get; private set; }
 
-        public Type ObjectClass { get; private set; }
+        public Type ObjectType { get; private set; }
     }
 }

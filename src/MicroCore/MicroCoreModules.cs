@@ -22,9 +22,15 @@ namespace Quaretix.InShop.MicroCore
             public BaseModule PaymentMethod;
         }
 
+        public class PricesModules
+        {
+            public BaseModule PriceList;
+        }
+
         public class CatalogueModules
         {
             public ProductsModules Products = new ProductsModules();
+            public PricesModules Prices = new PricesModules();
         }
 
         public MicroCoreModules(DBEngine dbEngine)
@@ -32,6 +38,7 @@ namespace Quaretix.InShop.MicroCore
             Bases.BaseModule = new BaseModule(dbEngine);
             Catalogue.Products.ProductBase = new BaseModule(dbEngine);
             Orders.PaymentMethod = new BaseModule(dbEngine);
+            Catalogue.Prices.PriceList = new BaseModule(dbEngine);
         }
 
         public BasesModules Bases = new BasesModules();

@@ -328,7 +328,7 @@ namespace BusinessLayer.Tests
             int holder = Insert("INSERT INTO DocumentHolder DEFAULT VALUES");
             Exec("UPDATE ISObject SET intIDDocumentHolder = @h WHERE intIDISObject = @o", new SqlParameter("@h", holder), new SqlParameter("@o", r.IDISObject));
             foreach (var doc in new[] { Tuple.Create(1, 7), Tuple.Create(2, 2), Tuple.Create(1, 8) })
-                Insert("INSERT INTO Document (intIDDocumentHolder, intUsage, datInsertedOn) VALUES (@h, @u, @d)",
+                Insert("INSERT INTO Document (intIDDocumentHolder, uidGuid, intUsage, datInsertedOn, bitExchangeEnabled, bitDeleteDisabled, bitSign1, bitSign2, bitSign3) VALUES (@h, NEWID(), @u, @d, 0, 0, 0, 0, 0)",
                     new SqlParameter("@h", holder), new SqlParameter("@u", doc.Item1), new SqlParameter("@d", Day(doc.Item2)));
             loaded = new UserRequest(_Core, r.IDUserRequest);
             Assert.True(loaded.HasDocuments);
