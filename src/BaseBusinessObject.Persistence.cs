@@ -51,6 +51,7 @@ namespace Quaretix.InShop.BusinessLayer
 		protected BaseBusinessObject(BusinessCore inBusinessCore, MicroCore.ObjectData Data, string Property)
 		{
 			_BusinessCore = inBusinessCore;
+			_ThisPropertyName = Property;
 			CreateAttributes();
 			AssignDataFromMicroCore(new MicroCore.BaseData { Data = Data, Attributes = Attributes });
 		}
@@ -66,9 +67,17 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			_BusinessCore = inBusinessCore;
 			CreateAttributes();
+			SetObjectAttributes(objAttrs);
+			_SaveState = EnumSaveState.UNCHANGED;
+		}
+
+		/// <summary>
+		/// Takes over attributes already read for the object.
+		/// </summary>
+		protected virtual void SetObjectAttributes(MicroCore.ObjectAttributes objAttrs)
+		{
 			foreach (FieldInfo f in objAttrs.Attributes.GetType().GetFields())
 				f.SetValue(Attributes, f.GetValue(objAttrs.Attributes));
-			_SaveState = EnumSaveState.UNCHANGED;
 		}
 
 		protected virtual MicroCore.BaseAttributes Attributes
@@ -245,13 +254,13 @@ namespace Quaretix.InShop.BusinessLayer
 
 		/// <summary>
 		/// The referenced object for a key: the cached one while its key fits, else the object of the property's
-		/// type loaded by the key; null for an empty key.
+		/// type loaded by the key; for an empty key the cached object not saved yet, else null.
 		/// </summary>
 		protected object GetPropertyValue(string propertyName, object current, object key)
 		{
-			if (key == null || Convert.ToInt64(key) == Int32.MinValue)
-				return null;
 			BaseBusinessObject cur = current as BaseBusinessObject;
+			if (key == null || Convert.ToInt64(key) == Int32.MinValue)
+				return cur != null && cur.PrimaryKey == Int32.MinValue ? cur : null;
 			if (cur != null && cur.Attributes.GetLongPrimaryKey() == Convert.ToInt64(key))
 				return cur;
 			Type type = GetPropertyInfo(propertyName).PropertyType;
@@ -271,6 +280,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		public EnumSaveState GetTotalSaveState()
 		{
+			RegisterInnerObjects();
 			if (_SaveState != EnumSaveState.UNCHANGED && _SaveState != EnumSaveState.UNREAD)
 				return _SaveState;
 			return GetPropertiesState();
@@ -288,6 +298,13 @@ namespace Quaretix.InShop.BusinessLayer
 				if (c != null && c.GetTotalSaveState() != EnumSaveState.UNCHANGED)
 					return EnumSaveState.UPDATED;
 			return EnumSaveState.UNCHANGED;
+		}
+
+		/// <summary>
+		/// Registers the inner objects and collections whose changes make the object changed.
+		/// </summary>
+		protected virtual void RegisterInnerObjects()
+		{
 		}
 
 		protected void RegisterInnerObject(BaseBusinessObject o)
@@ -506,7 +523,7 @@ namespace Quaretix.InShop.BusinessLayer
 				case EnumSaveState.INSERTED: Insert(); break;
 				case EnumSaveState.UPDATED: Update(); break;
 				case EnumSaveState.DELETED:
-				case EnumSaveState.FORCEDELETED: Delete(); break;
+				case EnumSaveState.FORCEDELETED: Delete(_SaveState == EnumSaveState.FORCEDELETED); break;
 			}
 			SavedAs(_LastSaveState);
 		}
@@ -568,7 +585,7 @@ namespace Quaretix.InShop.BusinessLayer
 				"UPDATE " + config.Table + " SET " + string.Join(", ", sets) + " WHERE " + GetPrimaryKeyLabel() + " = @pk", pars.ToArray());
 		}
 
-		protected virtual void Delete()
+		protected virtual void Delete(bool ForceDelete)
 		{
 			if (PrimaryKey == Int32.MinValue) return;
 			Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text,
@@ -584,6 +601,115 @@ namespace Quaretix.InShop.BusinessLayer
 			BusinessConfig.MappedColumn col = GetConfigOrThrow().FindColumnByName(column);
 			if (col != null && ToDbValue(GetField(col)) == DBNull.Value)
 				SetField(col, ownerKey);
+		}
+
+		#endregion
+
+		#region Reloading and preloaded data
+
+		/// <summary>
+		/// The property the object was loaded for from its row ("this" or empty for the row's own object).
+		/// </summary>
+		private string _ThisPropertyName;
+
+		/// <summary>
+		/// The stored object that an inserted object replaces, when there is one.
+		/// </summary>
+		protected BaseBusinessObject _OriginalObject;
+
+		private static System.Collections.Concurrent.ConcurrentDictionary<string, bool> _canWriteInPropertyTable = new System.Collections.Concurrent.ConcurrentDictionary<string, bool>();
+
+		/// <summary>
+		/// Per type: which properties may be written; derived types keep their own table.
+		/// </summary>
+		protected virtual System.Collections.Concurrent.ConcurrentDictionary<string, bool> getWriteInPropertyTable()
+		{
+			return _canWriteInPropertyTable;
+		}
+
+		public virtual void DisableRemovingFromCache(bool onlyInternals)
+		{
+			if (!onlyInternals)
+				_removeFromCacheDisabled = true;
+		}
+
+		public bool HasOriginalObject()
+		{
+			return _OriginalObject != null;
+		}
+
+		public BaseBusinessObject GetOriginalObject()
+		{
+			return _OriginalObject;
+		}
+
+		/// <summary>
+		/// The property path of the object within the row it was loaded from; empty for the row's own object.
+		/// </summary>
+		protected string GetThisPropertyName()
+		{
+			if (string.IsNullOrEmpty(_ThisPropertyName) || _ThisPropertyName == "this")
+				return string.Empty;
+			return _ThisPropertyName;
+		}
+
+		/// <summary>
+		/// True when the loaded row also holds the data of the property.
+		/// </summary>
+		protected bool IsExistsPropertyObjectData(string propertyName)
+		{
+			return _ObjectData != null && _ObjectData.Tables.Exists(t => string.Equals(t.Property, propertyName, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>
+		/// Reads the stored values again; changes not saved are dropped.
+		/// </summary>
+		public virtual void Refresh()
+		{
+			if (PrimaryKey == Int32.MinValue) return;
+			Load("*", new[] { GetPrimaryKeyLabel() }, new object[] { Attributes.GetLongPrimaryKey() });
+		}
+
+		public virtual async Task RefreshAsync()
+		{
+			if (PrimaryKey == Int32.MinValue) return;
+			BusinessConfig.BusinessObjectConfig config = GetConfigOrThrow();
+			MicroCore.DataList rows = await Get_Module().ReadListAsync(CommandType.Text,
+				"SELECT * FROM " + config.Table + " WHERE " + GetPrimaryKeyLabel() + " = @k0", new[] { new SqlParameter("@k0", Attributes.GetLongPrimaryKey()) }, config.Name);
+			if (rows.Count == 0)
+				throw new Exceptions.EdbItmNotExists(GetType().Name + " not found: " + PrimaryKey);
+			AssignDataFromMicroCore(new MicroCore.BaseData { Data = rows[0], Attributes = Attributes });
+			_PrevValues.Clear();
+		}
+
+		/// <summary>
+		/// Sets the primary key from a row read for the object.
+		/// </summary>
+		protected void SetPrimaryKey(MicroCore.ObjectData data)
+		{
+			int idx;
+			if (data.ColumnMapping.TryGetValue((_lPrefix.Length > 0 ? _lPrefix + "_" : string.Empty) + GetPrimaryKeyLabel().ToLower(), out idx) && data[idx] != null && data[idx] != DBNull.Value)
+				Attributes.SetPrimaryKey(Convert.ToInt64(data[idx]));
+		}
+
+		/// <summary>
+		/// Keeps the row of the object in the core's cache for twenty minutes.
+		/// </summary>
+		protected void SaveDataToCache(MicroCore.ObjectData data)
+		{
+			_BusinessCore.Cache.Add(GetType().FullName, PrimaryKey.ToString(), data, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+		}
+
+		/// <summary>
+		/// Loads the object by its key, from the cached row when there is one.
+		/// </summary>
+		protected void LoadByPrimaryKey(int PK)
+		{
+			MicroCore.ObjectData data = _BusinessCore.Cache.Get(GetType().FullName, PK.ToString(), 0, 0, 0, 0, 0) as MicroCore.ObjectData;
+			if (data != null)
+				AssignDataFromMicroCore(new MicroCore.BaseData { Data = data, Attributes = Attributes });
+			else
+				Load("*", new[] { GetConfigOrThrow().PrimaryKeyColumn.Name }, new object[] { PK });
 		}
 
 		#endregion

@@ -50,6 +50,25 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
+		/// The objects of attributes already read, of the list's class.
+		/// </summary>
+		public BasicCollection(BusinessCore inpBusinessCore, MicroCore.ObjectAttributesList objAttrsList)
+		{
+			_BusinessCore = inpBusinessCore;
+			ManuallyFilled = true;
+			ConstructorInfo ctor = objAttrsList.ObjectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+				new[] { typeof(BusinessCore), typeof(MicroCore.ObjectAttributes) }, null);
+			foreach (MicroCore.ObjectAttributes oa in objAttrsList)
+				AddEx((BaseBusinessObject)ctor.Invoke(new object[] { inpBusinessCore, oa }));
+		}
+
+		public BasicCollection(BusinessCore inpBusinessCore, MicroCore.ObjectAttributesList objAttrsList, BaseBusinessObject owner)
+			: this(inpBusinessCore, objAttrsList)
+		{
+			ParentObject = owner;
+		}
+
+		/// <summary>
 		/// An empty view of the same query and owner, filled by hand.
 		/// </summary>
 		public BasicCollection(BasicCollection inpCollection)
@@ -124,6 +143,17 @@ namespace Quaretix.InShop.BusinessLayer
 			return res;
 		}
 
+		public async Task<BaseBusinessObjectList> GetItemsAsync()
+		{
+			await EnsureLoadedAsync();
+			return GetItems();
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return GetItems().GetEnumerator();
+		}
+
 		public BasicCollection GetView()
 		{
 			BasicCollection view = (BasicCollection)Activator.CreateInstance(GetType(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { this }, null);
@@ -165,6 +195,13 @@ namespace Quaretix.InShop.BusinessLayer
 					item.SignedAsDeleted(false);
 				_RemovedItems.Add(item);
 			}
+		}
+
+		public void Remove(BaseBusinessObjectList items)
+		{
+			foreach (BaseBusinessObject item in items)
+				if (item != null && List.Contains(item))
+					Remove(item);
 		}
 
 		internal virtual IInShopItem FindByCode(string code)
@@ -367,7 +404,8 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
-		/// Deletes the removed items and saves the others, giving new items the key of the collection's owner.
+		/// Deletes the removed items and saves the others, giving new items the key of the collection's owner;
+		/// items signed as deleted leave the collection when they are deleted.
 		/// </summary>
 		public void SaveCollection(bool checkVersion)
 		{
@@ -379,7 +417,9 @@ namespace Quaretix.InShop.BusinessLayer
 			foreach (BaseBusinessObject bo in _List.OfType<BaseBusinessObject>().ToList())
 			{
 				AssignOwnerKey(bo);
+				bool deleted = bo.IsSignedAsDeleted;
 				bo.Save(checkVersion);
+				if (deleted) _List.Remove(bo);
 			}
 		}
 
@@ -393,7 +433,9 @@ namespace Quaretix.InShop.BusinessLayer
 			foreach (BaseBusinessObject bo in _List.OfType<BaseBusinessObject>().ToList())
 			{
 				AssignOwnerKey(bo);
+				bool deleted = bo.IsSignedAsDeleted;
 				await bo.SaveAsync(checkVersion);
+				if (deleted) _List.Remove(bo);
 			}
 		}
 

@@ -81,7 +81,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public BaseBusinessObject ActiveProfile
         {
-            get { return _ActiveProfile; }
+            get { return _ActiveProfile ?? (_ActiveProfile = LoadActiveProfile()); }
         }
 
         /// <summary>

@@ -15,6 +15,11 @@ namespace Quaretix.InShop.BusinessLayer
             LName = lName;
         }
 
+        public EnhFieldInfo(FieldInfo source)
+            : this(source, source.Name.ToLower())
+        {
+        }
+
         public FieldInfo Source { get; private set; }
         public string LName { get; private set; }
 

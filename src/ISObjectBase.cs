@@ -7,7 +7,8 @@ using Quaretix.InShop.Misc.Exceptions;
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
-    /// Base of the shop objects that have an ISObject record: a new object gets its record when it is first saved.
+    /// Base of the shop objects that have an ISObject record: a new object has a new record (with its UniqueID),
+    /// stored when the object is first saved.
     /// </summary>
     public abstract class ISObjectBase : BaseBusinessObject
     {
@@ -24,6 +25,7 @@ namespace Quaretix.InShop.BusinessLayer
             : base(inBusinessCore)
         {
             _NewISObjectType = isObjectType;
+            _ISObject = new ISObject(inBusinessCore, isObjectType, null);
         }
 
         protected ISObjectBase(BusinessCore inBusinessCore, int PrimaryKey)
@@ -113,7 +115,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             if (_SaveState == EnumSaveState.INSERTED && ISObjectAttributes.IDISObject == Int32.MinValue)
             {
-                ISObject isObject = new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
+                ISObject isObject = _ISObject ?? new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
                 isObject.Save();
                 ISObjectAttributes.IDISObject = isObject.IDISObject;
                 _ISObject = isObject;

@@ -46,6 +46,15 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        /// <summary>
+        /// The language with the code; EdbItmNotExists when there is none.
+        /// </summary>
+        internal Language(BusinessCore inBusinessCore, string code)
+            : base(inBusinessCore)
+        {
+            LoadByForeignKeys(new[] { "Code" }, new object[] { code });
+        }
+
         public int IDLanguage
         {
             get { return _Attributes.IDLanguage; }

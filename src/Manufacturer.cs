@@ -132,7 +132,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         public Manufacturer(BusinessCore inBusinessCore, String inExternalID, int NestID, bool InvokeErrorOnMissing)
-            : base((short)EnumISObjectTypes.MANUFACTURER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base((short)ISObjectTypeEnum.MANUFACTURER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
         }
 
@@ -147,7 +147,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         public Manufacturer(BusinessCore inBusinessCore)
-            : base((int)EnumISObjectTypes.MANUFACTURER, inBusinessCore)
+            : base((int)ISObjectTypeEnum.MANUFACTURER, inBusinessCore)
         {
         }
 

@@ -46,6 +46,14 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        /// <summary>
+        /// A new price list.
+        /// </summary>
+        public PriceList(BusinessCore inBusinessCore)
+            : base(inBusinessCore)
+        {
+        }
+
         internal PriceList(BusinessCore inBusinessCore, string externalID)
             : base(inBusinessCore)
         {
@@ -64,6 +72,18 @@ namespace Quaretix.InShop.BusinessLayer
                 CheckAttributes();
                 return _Attributes.ExternalID;
             }
+        }
+
+        /// <summary>
+        /// Adding and deleting price lists is counted against the licence limit of price lists.
+        /// </summary>
+        protected override void SaveAttrs(bool CheckVersion)
+        {
+            if (_SaveState == EnumSaveState.INSERTED)
+                BusinessCore.IncAddedCountOrRefuse(_BusinessCore.PriceListCountValidator, this);
+            else if (IsSignedAsDeleted)
+                _BusinessCore.PriceListCountValidator.IncDeletedCount(this);
+            base.SaveAttrs(CheckVersion);
         }
     }
 }

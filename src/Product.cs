@@ -827,6 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (_CoupledProducts != null) _CoupledProducts.Remove(items);
             if (_AlternateProducts != null) _AlternateProducts.Remove(items);
             if (_BandedProducts != null) _BandedProducts.Remove(items);
+            if (_GroupedProducts != null) _GroupedProducts.Remove(items);
             if (_RecommendedProducts != null) _RecommendedProducts.Remove(items);
             if (_SpeciallyRecommendedProducts != null) _SpeciallyRecommendedProducts.Remove(items);
         }

@@ -137,6 +137,8 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     if (CreateNewIfNotExists)
                         CreateNew(inProduct, inDiscount);
+                    else
+                        throw;
                 }
             }
             else
@@ -155,12 +157,13 @@ namespace Quaretix.InShop.BusinessLayer
         }
         /// <summary>
         /// An inserted or changed discount is saved before the link, so the discount key exists
-        /// before the link row that points to it is written.
+        /// before the link row that points to it is written, and the link takes that key.
         /// </summary>
         protected override void SaveAttrs(bool CheckVersion)
         {
             if ((_Discount != null) && ((_Discount.SaveState == EnumSaveState.INSERTED) || (_Discount.SaveState == EnumSaveState.UPDATED)))
                 this._Discount.Save();
+            if (_Discount != null && _Discount.IDDiscount != int.MinValue) _Attributes.IDDiscount = _Discount.IDDiscount;
             base.SaveAttrs(CheckVersion);
         }
         /// <summary>

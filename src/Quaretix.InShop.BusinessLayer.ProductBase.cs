@@ -652,7 +652,7 @@ namespace Quaretix.InShop.BusinessLayer
 						// a to delam
 						try
 						{
-                            _defLangAttrsRemark = _defLangAttrsRemark + "NOT Exists in ObjectData, QueryName: "+_ObjectData.QueryConfigName;
+                            _defLangAttrsRemark = _defLangAttrsRemark + "NOT Exists in ObjectData, QueryName: "+_ObjectData?.QueryConfigName;
 							_DefaultProductLangAttrs = new ProductBaseLangAttrs(_BusinessCore, this, language, false); // type_selected on, because it is for presentation purpose
 						}
 						catch (Quaretix.InShop.Misc.Exceptions.EObjectNotInserted)

@@ -6,5 +6,10 @@ namespace Quaretix.InShop.MicroCore
     public class ObjectAttributes
     {
         public BaseAttributes Attributes;
+
+        /// <summary>
+        /// Attributes of the object's inner collections.
+        /// </summary>
+        public ObjectAttributesList children;
     }
 }

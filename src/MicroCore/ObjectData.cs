@@ -22,6 +22,10 @@ namespace Quaretix.InShop.MicroCore
         public List<TableInfo> Tables = new List<TableInfo>();
         public string QueryConfigName = string.Empty;
         public bool OnlyShortData = false;
+        /// <summary>
+        /// The language of the language-dependent data of the row; -1 when the row has none.
+        /// </summary>
+        public int IDLanguage = -1;
 
         public string TablesToStr()
         {

@@ -4,6 +4,8 @@ namespace Quaretix.InShop.MicroCore
     {
         OK,
         NOT_FOUND,
-        ERROR
+        ERROR,
+        RESULT_OK = OK,
+        RESULT_NOT_FOUND = NOT_FOUND
     }
 }
