@@ -19,6 +19,16 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
+        public void GenerateAutoFriendlyNames(LevelLangAttrs langAttrs)
+        {
+            string name = MakeFriendlyName(langAttrs.Name);
+            if (langAttrs.AutoFriendlyName != name)
+            {
+                langAttrs.AutoFriendlyName = name;
+                langAttrs.AutoFriendlyNameChanged = true;
+            }
+        }
+
         /// <summary>
         /// Lower case letters and digits without diacritics, other characters as single hyphens:
         /// "Židle Ergo 2000" gives "zidle-ergo-2000".

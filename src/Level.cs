@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Quaretix.InShop.BusinessLayer.LevelTexts;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer
@@ -64,6 +66,36 @@ namespace Quaretix.InShop.BusinessLayer
                 return _Attributes.Code;
             }
             set { _Attributes.Code = SetAttrribute(ref _Attributes.Code, value); }
+        }
+
+        private LevelLangTextDerivedCollection _AllDerivedTexts;
+        private Dictionary<long, LevelLangTextDerivedCollection> _DerivedTextsForVariant;
+
+        /// <summary>
+        /// The derived texts of the level in every language and text variant.
+        /// </summary>
+        public LevelLangTextDerivedCollection AllDerivedTexts
+        {
+            get
+            {
+                if (_AllDerivedTexts == null) _AllDerivedTexts = new LevelLangTextDerivedCollectionForLevel(_BusinessCore, "AllLevelDerivedTexts", this);
+                return _AllDerivedTexts;
+            }
+        }
+
+        /// <summary>
+        /// The derived texts of one text variant, selected once from AllDerivedTexts.
+        /// </summary>
+        internal LevelLangTextDerivedCollection GetDerivedTexts(long idLevelTextVariant)
+        {
+            if (_DerivedTextsForVariant == null) _DerivedTextsForVariant = new Dictionary<long, LevelLangTextDerivedCollection>();
+            LevelLangTextDerivedCollection res;
+            if (!_DerivedTextsForVariant.TryGetValue(idLevelTextVariant, out res))
+            {
+                res = AllDerivedTexts.SelectForKeys(new JSKeys("IDLevelTextVariant:" + idLevelTextVariant)) as LevelLangTextDerivedCollection;
+                _DerivedTextsForVariant.Add(idLevelTextVariant, res);
+            }
+            return res;
         }
     }
 }

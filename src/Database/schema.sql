@@ -421,3 +421,104 @@ BEGIN
     SELECT COUNT(*) FROM Manufacturer WHERE intIDManufacturer = @intIDManufacturer AND @intPictureType = 1 AND strLogo = @strPictureName
 END
 GO
+
+-- Product and level texts per language: search texts, derived texts and text changes
+
+CREATE TABLE dbo.ProductLangTextSearch (
+    intIDLangTextSearch bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDProductBase int NOT NULL,
+    intIDLanguage int NOT NULL,
+    intIDProductTextVariant bigint NOT NULL,
+    strName nvarchar(255) NULL,
+    strEnhancedName nvarchar(255) NULL,
+    strKeywords nvarchar(1000) NULL,
+    strDescription nvarchar(max) NULL,
+    strEnhancedDescription nvarchar(max) NULL,
+    strFriendlyName nvarchar(255) NULL,
+    strAutoFriendlyName nvarchar(255) NULL,
+    strTitle nvarchar(255) NULL,
+    strPageDescription nvarchar(1000) NULL,
+    strText1 nvarchar(max) NULL,
+    strText2 nvarchar(max) NULL,
+    strText3 nvarchar(max) NULL,
+    strText4 nvarchar(max) NULL,
+    strText5 nvarchar(max) NULL,
+    strText6 nvarchar(max) NULL,
+    strText7 nvarchar(max) NULL,
+    strText8 nvarchar(max) NULL,
+    strText9 nvarchar(max) NULL,
+    strText10 nvarchar(max) NULL,
+    strOldUrl nvarchar(1000) NULL,
+    datInsertedOn datetime NULL,
+    datChangedOn datetime NULL
+)
+GO
+
+CREATE TABLE dbo.ProductLangTextDerived (
+    intIDLangTextDerived bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDProductBase int NOT NULL,
+    intIDLanguage int NOT NULL,
+    intIDProductTextVariant bigint NOT NULL,
+    intDerivateType smallint NOT NULL,
+    intIDTextField smallint NOT NULL,
+    strTextValue nvarchar(max) NULL,
+    datChangedOn datetime NULL
+)
+GO
+
+CREATE TABLE dbo.ProductLangTextChange (
+    intIDRow bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDProductBase int NOT NULL,
+    intIDLanguage int NOT NULL,
+    intIDProductTextVariant bigint NOT NULL,
+    intChangeType smallint NOT NULL,
+    intIDTextField smallint NOT NULL,
+    datChangedOn datetime NULL
+)
+GO
+
+CREATE TABLE dbo.LevelLangAttrs (
+    intIDRow int IDENTITY(1,1) PRIMARY KEY,
+    intIDLevel int NOT NULL,
+    intIDLanguage int NOT NULL,
+    strName nvarchar(255) NULL,
+    strKeywords nvarchar(1000) NULL,
+    strBanner nvarchar(255) NULL,
+    strIDBanner nvarchar(50) NULL,
+    bitDisabled bit NOT NULL DEFAULT 0,
+    strDescription nvarchar(max) NULL,
+    strEnhancedDescription nvarchar(max) NULL,
+    strAutoFriendlyName nvarchar(255) NULL,
+    strOldUrl nvarchar(1000) NULL,
+    strFriendlyName nvarchar(255) NULL,
+    strTitle nvarchar(255) NULL,
+    strPageDescription nvarchar(1000) NULL,
+    strText1 nvarchar(max) NULL,
+    strText2 nvarchar(max) NULL,
+    strText3 nvarchar(max) NULL,
+    strText4 nvarchar(max) NULL,
+    strText5 nvarchar(max) NULL
+)
+GO
+
+CREATE TABLE dbo.LevelLangTextDerived (
+    intIDLangTextDerived bigint IDENTITY(1,1) PRIMARY KEY,
+    intIDLevel int NOT NULL,
+    intIDLanguage int NOT NULL,
+    intIDLevelTextVariant bigint NOT NULL,
+    intDerivateType smallint NOT NULL,
+    intIDTextField smallint NOT NULL,
+    strTextValue nvarchar(max) NULL,
+    datChangedOn datetime NULL
+)
+GO
+
+-- the texts of a level in a language
+CREATE PROCEDURE dbo.sp_levellangattrs_bybindobjects
+    @intIDLevel int,
+    @intIDLanguage int
+AS
+BEGIN
+    SELECT * FROM LevelLangAttrs WHERE intIDLevel = @intIDLevel AND intIDLanguage = @intIDLanguage
+END
+GO
