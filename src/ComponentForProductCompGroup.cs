@@ -109,5 +109,15 @@ namespace Quaretix.InShop.BusinessLayer
             }
             base.SaveAttrs(CheckVersion);
         }
+
+        protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            if (_ComponentOfProduct != null && !IsSignedAsDeleted)
+            {
+                await _ComponentOfProduct.SaveAsync(CheckVersion);
+                _Attributes.IDComponentOfProduct = _ComponentOfProduct.IDComponentOfProduct;
+            }
+            await base.SaveAttrsAsync(CheckVersion);
+        }
     }
 }

@@ -151,5 +151,11 @@ namespace Quaretix.InShop.BusinessLayer
             base.SaveAttrs(CheckVersion);
             if (_ComponentForProductCompGroups != null) _ComponentForProductCompGroups.SaveCollection(CheckVersion);
         }
+
+        protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            await base.SaveAttrsAsync(CheckVersion);
+            if (_ComponentForProductCompGroups != null) await _ComponentForProductCompGroups.SaveCollectionAsync(CheckVersion);
+        }
     }
 }

@@ -203,18 +203,29 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         protected override void SaveAttrs(bool CheckVersion)
         {
-            if (_LanguageTexts != null && _LanguageTexts.GetTotalSaveState() != EnumSaveState.UNCHANGED)
-            {
-                if (LangAttributes.IDLanguageDependant == Int32.MinValue)
-                {
-                    LangAttributes.IDLanguageDependant = Convert.ToInt32(_BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "INSERT INTO LanguageDependant DEFAULT VALUES; SELECT SCOPE_IDENTITY()"));
-                    if (_SaveState == EnumSaveState.UNCHANGED) _SaveState = EnumSaveState.UPDATED;
-                }
-                for (int i = 0; i < _LanguageTexts.Count; i++)
-                    _LanguageTexts[i].AssignLanguageDependant(LangAttributes.IDLanguageDependant);
-            }
+            AssignLanguageDependant();
             base.SaveAttrs(CheckVersion);
             if (_LanguageTexts != null) _LanguageTexts.SaveCollection(CheckVersion);
+        }
+
+        protected override async Task SaveAttrsAsync(bool CheckVersion)
+        {
+            AssignLanguageDependant();
+            await base.SaveAttrsAsync(CheckVersion);
+            if (_LanguageTexts != null) await _LanguageTexts.SaveCollectionAsync(CheckVersion);
+        }
+
+        private void AssignLanguageDependant()
+        {
+            if (_LanguageTexts == null || _LanguageTexts.GetTotalSaveState() == EnumSaveState.UNCHANGED)
+                return;
+            if (LangAttributes.IDLanguageDependant == Int32.MinValue)
+            {
+                LangAttributes.IDLanguageDependant = Convert.ToInt32(_BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "INSERT INTO LanguageDependant DEFAULT VALUES; SELECT SCOPE_IDENTITY()"));
+                if (_SaveState == EnumSaveState.UNCHANGED) _SaveState = EnumSaveState.UPDATED;
+            }
+            for (int i = 0; i < _LanguageTexts.Count; i++)
+                _LanguageTexts[i].AssignLanguageDependant(LangAttributes.IDLanguageDependant);
         }
     }
 }

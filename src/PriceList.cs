@@ -85,5 +85,14 @@ namespace Quaretix.InShop.BusinessLayer
                 _BusinessCore.PriceListCountValidator.IncDeletedCount(this);
             base.SaveAttrs(CheckVersion);
         }
+
+        protected override System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            if (_SaveState == EnumSaveState.INSERTED)
+                BusinessCore.IncAddedCountOrRefuse(_BusinessCore.PriceListCountValidator, this);
+            else if (IsSignedAsDeleted)
+                _BusinessCore.PriceListCountValidator.IncDeletedCount(this);
+            return base.SaveAttrsAsync(CheckVersion);
+        }
     }
 }

@@ -98,5 +98,13 @@ namespace Quaretix.InShop.BusinessLayer
             base.SaveAttrs(CheckVersion);
             if (_ProfileLanguages != null) _ProfileLanguages.SaveCollection(CheckVersion);
         }
+
+        protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            if (_ProfileLanguages != null && !IsSignedAsDeleted)
+                _BusinessCore.ProfileLanguagesValidator.Validate(_ProfileLanguages);
+            await base.SaveAttrsAsync(CheckVersion);
+            if (_ProfileLanguages != null) await _ProfileLanguages.SaveCollectionAsync(CheckVersion);
+        }
     }
 }

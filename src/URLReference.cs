@@ -177,5 +177,11 @@ namespace Quaretix.InShop.BusinessLayer
             base.SaveAttrs(CheckVersion);
             if (_URLReferenceLangAttrs != null) _URLReferenceLangAttrs.SaveCollection(CheckVersion);
         }
+
+        protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            await base.SaveAttrsAsync(CheckVersion);
+            if (_URLReferenceLangAttrs != null) await _URLReferenceLangAttrs.SaveCollectionAsync(CheckVersion);
+        }
     }
 }
