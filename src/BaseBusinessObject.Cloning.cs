@@ -1,47 +1,56 @@
 using System;
-using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Quaretix.InShop.BusinessLayer
 {
 	/// <summary>
-	/// Copying an object's values into another object.
+	/// Copying the stored values of an object into another object of the same kind.
 	/// </summary>
 	public partial class BaseBusinessObject
 	{
-		/// <summary>
-		/// Copies the values of the public settable properties of simple types (numbers, texts, flags, dates, enums)
-		/// into the same properties of target, through their setters. Keys, Guids, referenced objects and
-		/// collections are not copied; derived classes copy their inner objects themselves.
-		/// </summary>
-		/// <param name="omitFields">properties not to copy: "Name" for any class, "Class.Name" for one class</param>
-		/// <returns>target</returns>
-		public virtual BaseBusinessObject CloneItem(BaseBusinessObject target, string[] omitFields)
-		{
-			foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
-			{
-				if (!p.CanRead || p.GetSetMethod() == null || p.GetIndexParameters().Length > 0 || !IsSimpleType(p.PropertyType))
-					continue;
-				if (omitFields != null && omitFields.Any(f => string.Equals(f, p.Name, StringComparison.OrdinalIgnoreCase)
-					|| string.Equals(f, p.DeclaringType.Name + "." + p.Name, StringComparison.OrdinalIgnoreCase)))
-					continue;
-				PropertyInfo t = GetPropertyInfo(target, p.Name);
-				if (t != null && t.PropertyType == p.PropertyType && t.GetSetMethod() != null)
-					t.SetValue(target, p.GetValue(this, null), null);
-			}
-			return target;
-		}
-
 		public BaseBusinessObject CloneItem(BaseBusinessObject target)
 		{
 			return CloneItem(target, null);
 		}
 
-		private static bool IsSimpleType(Type type)
+		/// <summary>
+		/// Copies the attribute values into the target, through its properties where it has them, so that the
+		/// target tracks the change. Keys and links (fields named ID...) and the omitted fields are not copied:
+		/// the target keeps its own identity and its own owner. Returns the target.
+		/// </summary>
+		public virtual BaseBusinessObject CloneItem(BaseBusinessObject target, string[] omitFields)
 		{
-			type = Nullable.GetUnderlyingType(type) ?? type;
-			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
-				|| type == typeof(DateTime) || type == typeof(TimeSpan);
+			CheckAttributes();
+			target.CheckAttributes();
+			foreach (FieldInfo f in Attributes.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.Name.StartsWith("ID", StringComparison.Ordinal)
+					|| (omitFields != null && Array.IndexOf(omitFields, f.Name) >= 0))
+					continue;
+				FieldInfo targetField = target.Attributes.GetType().GetField(f.Name, BindingFlags.Instance | BindingFlags.Public);
+				if (targetField == null || targetField.FieldType != f.FieldType)
+					continue;
+				object value = f.GetValue(Attributes);
+				if (Equals(targetField.GetValue(target.Attributes), value))
+					continue;
+				PropertyInfo p = target.GetPropertyInfo(f.Name);
+				if (p != null && p.CanWrite && p.GetSetMethod() != null && p.PropertyType == f.FieldType)
+					p.SetValue(target, value, null);
+				else
+				{
+					targetField.SetValue(target.Attributes, value);
+					if (target._SaveState == EnumSaveState.UNCHANGED)
+						target._SaveState = EnumSaveState.UPDATED;
+				}
+			}
+			return target;
+		}
+
+		public virtual Task CloneItemAsync(BaseBusinessObject target, string[] omitFields)
+		{
+			CloneItem(target, omitFields);
+			return Task.FromResult(0);
 		}
 	}
 }

@@ -13,17 +13,17 @@ namespace Quaretix.InShop.BusinessLayer
 			_BusinessCore = inpBusinessCore;
 			ManuallyFilled = true;
 			foreach (MicroCore.ObjectAttributes objAttrs in objAttrsList)
-				AddEx(CreateItem(objAttrs));
+				AddEx(CreateItem(objAttrsList.ObjectType, objAttrs));
 		}
 
 		/// <summary>
-		/// The object of the attributes: of the class that declares the attributes class, or of the class named as
-		/// the attributes class without "Attributes".
+		/// The object of the attributes: of the list's class, else of the class that declares the attributes class, or
+		/// of the class named as the attributes class without "Attributes".
 		/// </summary>
-		private BaseBusinessObject CreateItem(MicroCore.ObjectAttributes objAttrs)
+		private BaseBusinessObject CreateItem(Type itemType, MicroCore.ObjectAttributes objAttrs)
 		{
 			Type attrsType = objAttrs.Attributes.GetType();
-			Type itemType = attrsType.DeclaringType
+			itemType = itemType ?? attrsType.DeclaringType
 				?? attrsType.Assembly.GetType(attrsType.FullName.Substring(0, attrsType.FullName.Length - "Attributes".Length), true);
 			try
 			{

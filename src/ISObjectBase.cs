@@ -7,7 +7,8 @@ using Quaretix.InShop.Misc.Exceptions;
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
-    /// Base of the shop objects that have an ISObject record: a new object gets its record when it is first saved.
+    /// Base of the shop objects that have an ISObject record: a new object has a new record (with its UniqueID),
+    /// stored when the object is first saved.
     /// </summary>
     public abstract partial class ISObjectBase : BaseBusinessObject
     {
@@ -28,6 +29,7 @@ namespace Quaretix.InShop.BusinessLayer
             : base(inBusinessCore)
         {
             _NewISObjectType = isObjectType;
+            _ISObject = new ISObject(inBusinessCore, isObjectType, null);
         }
 
         protected ISObjectBase(BusinessCore inBusinessCore, int PrimaryKey)

@@ -4,7 +4,7 @@ using Quaretix.InShop.MicroCore;
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
-    /// Base of the shop objects that keep a setting holder (IDSettingHolder in their attributes).
+    /// Base of the shop objects that have their own setting holder.
     /// </summary>
     public abstract class ISObjectBaseWithSetting : ISObjectBase
     {
@@ -29,6 +29,11 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected ISObjectBaseWithSetting(BusinessCore inBusinessCore, ObjectData Data, string Property)
             : base(inBusinessCore, Data, Property)
+        {
+        }
+
+        protected ISObjectBaseWithSetting(BusinessCore inBusinessCore, ObjectAttributes objAttrs)
+            : base(inBusinessCore, objAttrs)
         {
         }
 

@@ -46,6 +46,9 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        /// <summary>
+        /// The language with the code; EdbItmNotExists when there is none.
+        /// </summary>
         internal Language(BusinessCore inBusinessCore, string code)
             : base(inBusinessCore)
         {
@@ -64,14 +67,6 @@ namespace Quaretix.InShop.BusinessLayer
                 CheckAttributes();
                 return _Attributes.Code;
             }
-        }
-
-        /// <summary>
-        /// A language is known by its code (en, cs, ...).
-        /// </summary>
-        public override string UniqueID
-        {
-            get { return Code; }
         }
     }
 }

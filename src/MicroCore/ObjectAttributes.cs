@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Quaretix.InShop.MicroCore
 {
     /// <summary>
@@ -8,6 +6,10 @@ namespace Quaretix.InShop.MicroCore
     public class ObjectAttributes
     {
         public BaseAttributes Attributes;
-        public List<ObjectAttributes> children;
+
+        /// <summary>
+        /// Attributes of the object's inner collections.
+        /// </summary>
+        public ObjectAttributesList children;
     }
 }

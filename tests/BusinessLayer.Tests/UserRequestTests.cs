@@ -64,7 +64,7 @@ namespace BusinessLayer.Tests
         [Fact]
         public void RequestIsSavedWithItsHoldersAndLoadedBackWithReferencesAndLanguage()
         {
-            Insert("INSERT INTO Language (strCode) VALUES (N'cs')");
+            ShopRows.Language(_Core, "cs");
             Account manager = NewAccount();
             AccountGroup department = new AccountGroup(_Core, Insert("INSERT INTO AccountGroup DEFAULT VALUES"));
             Order order = NewOrder("ORD-J1");
