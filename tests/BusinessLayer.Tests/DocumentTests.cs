@@ -70,6 +70,12 @@ namespace BusinessLayer.Tests
             holder.Owner = service;
             doc = holder.AddDocument("B", "b.txt", 1, "text/plain", false, Bytes("b"));
             Assert.Equal("https://shop.test/scripts/GetObjectDocument.aspx?docid=" + doc.Guid + "&objectuid=" + service.UniqueID + "&objecttype=COMMSERVICE", doc.Url);
+
+            UserRequest request = new UserRequest(_Core) { VerificationCode = "K7" };
+            request.Save();
+            holder.Owner = request;
+            doc = holder.AddDocument("C", "c.txt", 1, "text/plain", false, Bytes("c"));
+            Assert.EndsWith("&objectuid=" + request.UniqueID + "&objecttype=USERREQUEST&check=K7", doc.Url);
         }
 
         [Fact]
