@@ -212,6 +212,7 @@ namespace BusinessLayer.Tests
             var values = new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", holder);
             values.setFilterConditionIn("StateGroup", new Enum[] { g });
             Assert.Equal(2, values.Count);
+            Assert.Equal((short)g, values[0].GetValue("constraint:StateGroup"));
             var none = new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", holder);
             none.setFilterConditionIn("StateGroup", new Enum[] { g });
             none.setFilterConditionIn("StateGroup", new Enum[] { (EnumObjectStateGroup)101 });
