@@ -1,11 +1,9 @@
-using System;
-
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
     /// The forced settings of a setting holder.
     /// </summary>
-    public class SettingForcedAttrsCollection : BasicCollection
+    public class SettingForcedAttrsCollection : SettingAttrsCollection
     {
         public SettingForcedAttrsCollection(BusinessCore inpBussinessCore, string inpName, SettingHolder owner)
             : base(inpBussinessCore, inpName, owner)
@@ -15,22 +13,6 @@ namespace Quaretix.InShop.BusinessLayer
         public SettingForcedAttrsCollection(BasicCollection inpCollection)
             : base(inpCollection)
         {
-        }
-
-        public new SettingAttrs this[int index]
-        {
-            get { return (SettingAttrs)GetObject(index); }
-        }
-
-        /// <summary>
-        /// The setting with the name (letter case ignored), or null.
-        /// </summary>
-        public SettingAttrs FindByName(string name)
-        {
-            for (int i = 0; i < Count; i++)
-                if (string.Equals(this[i].Name, name, StringComparison.InvariantCultureIgnoreCase))
-                    return this[i];
-            return null;
         }
     }
 }

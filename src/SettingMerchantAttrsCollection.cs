@@ -1,11 +1,9 @@
-using System;
-
 namespace Quaretix.InShop.BusinessLayer
 {
     /// <summary>
     /// The merchant settings of a setting holder.
     /// </summary>
-    public class SettingMerchantAttrsCollection : BasicCollection
+    public class SettingMerchantAttrsCollection : SettingAttrsCollection
     {
         public SettingMerchantAttrsCollection(BusinessCore inpBussinessCore, string inpName, SettingHolder owner)
             : base(inpBussinessCore, inpName, owner)
@@ -15,22 +13,6 @@ namespace Quaretix.InShop.BusinessLayer
         public SettingMerchantAttrsCollection(BasicCollection inpCollection)
             : base(inpCollection)
         {
-        }
-
-        public new SettingAttrs this[int index]
-        {
-            get { return (SettingAttrs)GetObject(index); }
-        }
-
-        /// <summary>
-        /// The setting with the name (letter case ignored), or null.
-        /// </summary>
-        public SettingAttrs FindByName(string name)
-        {
-            for (int i = 0; i < Count; i++)
-                if (string.Equals(this[i].Name, name, StringComparison.InvariantCultureIgnoreCase))
-                    return this[i];
-            return null;
         }
     }
 }
