@@ -578,14 +578,14 @@ namespace Quaretix.InShop.BusinessLayer
 			List<SqlParameter> pars = new List<SqlParameter>();
 			List<string> cols = new List<string>();
 			BusinessConfig.MappedColumn identity = null;
-			// columns left empty are not sent, so that the database's defaults fill them
+			// columns left empty or written by the database are not sent, so that the database fills them
 			List<BusinessConfig.MappedColumn> unset = new List<BusinessConfig.MappedColumn>();
 			foreach (BusinessConfig.MappedColumn col in config.MappedColumns)
 			{
 				if (col.IsIdentity) { identity = col; continue; }
 				if (GetAttributeField(col) == null) continue;
 				object value = ToDbValue(GetField(col));
-				if (value == DBNull.Value) { unset.Add(col); continue; }
+				if (value == DBNull.Value || col.IsWrittenByDatabase) { unset.Add(col); continue; }
 				cols.Add(col.Name);
 				pars.Add(new SqlParameter("@" + col.Name, value));
 			}
@@ -622,9 +622,11 @@ namespace Quaretix.InShop.BusinessLayer
 			BusinessConfig.BusinessObjectConfig config = GetConfigOrThrow();
 			List<SqlParameter> pars = new List<SqlParameter>();
 			List<string> sets = new List<string>();
+			List<BusinessConfig.MappedColumn> written = new List<BusinessConfig.MappedColumn>();
 			foreach (BusinessConfig.MappedColumn col in config.MappedColumns)
 			{
 				if (col.IsPrimaryKey || GetAttributeField(col) == null) continue;
+				if (col.IsWrittenByDatabase) { written.Add(col); continue; }
 				sets.Add(col.Name + " = @" + col.Name);
 				pars.Add(new SqlParameter("@" + col.Name, ToDbValue(GetField(col))));
 			}
@@ -632,6 +634,8 @@ namespace Quaretix.InShop.BusinessLayer
 			pars.Add(new SqlParameter("@pk", Attributes.GetLongPrimaryKey()));
 			Get_Module().DBEngine.ExecuteNonQuery(CommandType.Text,
 				"UPDATE " + config.Table + " SET " + string.Join(", ", sets) + " WHERE " + GetPrimaryKeyLabel() + " = @pk", pars.ToArray());
+			if (written.Count > 0)
+				ReadStoredValues(config, written);
 		}
 
 		protected virtual void Delete(bool ForceDelete)

@@ -157,7 +157,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 			private set
 			{
-				_Attributes.UsageType = value;
+				_Attributes.UsageType = SetAttrribute(ref _Attributes.UsageType, value);
 			}
 		}
 		public ExternalResource.EnumUsageType UsageType

@@ -394,6 +394,9 @@ namespace Quaretix.InShop.BusinessLayer
                 item.Value = value;
                 this.ForcedAttrs.Add(item);
             }
+            // A forced value is the top layer, so an already built merged view takes it as it is.
+            if (this._AllAttrs != null)
+                this._AllAttrs[name] = value;
         }
 
         [ExchangeAttrs(true, "SettingHolder")]

@@ -184,13 +184,13 @@ namespace Quaretix.InShop.BusinessLayer
                 return _Attributes.FriendlyName;
             }
             // Only the first value before any change is kept in _prevFriendlyName; later sets do
-            // not overwrite it while it holds a non-empty value.
+            // not overwrite it.
             set
             {
                 // The check runs first so that _prevFriendlyName captures the loaded value and not
                 // an unloaded default.
                 CheckAttributes("FriendlyName");
-                if (string.IsNullOrEmpty(_prevFriendlyName))
+                if (_prevFriendlyName == null)
                     _prevFriendlyName = _Attributes.FriendlyName;
                 _Attributes.FriendlyName = (string)SetAttrribute(ref _Attributes.FriendlyName, value);
             }
@@ -206,7 +206,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                return FriendlyName != _prevFriendlyName;
+                return _prevFriendlyName != null && FriendlyName != _prevFriendlyName;
             }
         }
 
@@ -553,6 +553,15 @@ namespace Quaretix.InShop.BusinessLayer
                     _BusinessCore.FriendlyUrlManager.GenerateAutoFriendlyNames(this);
 
             base.SaveAttrs(CheckVersion);
+        }
+
+        protected override async Task SaveAttrsAsync(bool CheckVersion)
+        {
+            // The same generation as in SaveAttrs, so both saves store the same data.
+            if (SaveState != EnumSaveState.UNCHANGED)
+                if (_BusinessCore.FriendlyUrlManager != null && !_BusinessCore.GenerateAutoFriendlyNameDisabled)
+                    _BusinessCore.FriendlyUrlManager.GenerateAutoFriendlyNames(this);
+            await base.SaveAttrsAsync(CheckVersion);
         }
 
         static BusinessConfig.BusinessObjectConfig _config;

@@ -77,7 +77,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // The first value read before any change is kept as the previous friendly name, so
                 // later sets in the same session do not overwrite it and FriendlyNameChanged
                 // compares against the loaded value.
-                if(string.IsNullOrEmpty(_prevFriendlyName))
+                if(_prevFriendlyName == null)
                     _prevFriendlyName=_Attributes.FriendlyName;
                 // CheckAttributes runs before the old value is captured, so the captured value is
                 // the loaded one rather than an unloaded default.
@@ -612,9 +612,8 @@ namespace Quaretix.InShop.BusinessLayer
 
         public bool FriendlyNameChanged
         {
-            // If the friendly name was never set, the previous value is null, so any non-null
-            // loaded name counts as changed.
-            get { return FriendlyName != _prevFriendlyName; }
+            // A friendly name never set has no previous value and is unchanged.
+            get { return _prevFriendlyName != null && FriendlyName != _prevFriendlyName; }
         }
 
         #region Param getter+caching

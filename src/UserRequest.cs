@@ -1271,6 +1271,9 @@ namespace Quaretix.InShop.BusinessLayer
                 _PersonalDataHolder.Save();
                 _Attributes.IDPersonalDataHolder = _PersonalDataHolder.IDPersonalDataHolder;
             }
+            // A request saved after this reaction was made gives it its key now.
+            if (_UserRequest != null)
+                _Attributes.IDUserRequest = _UserRequest.IDUserRequest;
             base.SaveAttrs(CheckVersion);
         }
 

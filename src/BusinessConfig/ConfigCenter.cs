@@ -34,6 +34,7 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig
                         Property = c.GetAttribute("Property"),
                         IsPrimaryKey = c.GetAttribute("PrimaryKey") == "true",
                         IsIdentity = c.GetAttribute("Identity") == "true",
+                        IsWrittenByDatabase = c.GetAttribute("WrittenByDatabase") == "true",
                         IsOptional = c.GetAttribute("Optional") == "true",
                         Required = c.GetAttribute("Required") == "true",
                         AssocPropertyByForeignKey = c.GetAttribute("AssocProperty")

@@ -15,6 +15,10 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig
         /// The key is given by the database when the row is inserted.
         /// </summary>
         public bool IsIdentity;
+        /// <summary>
+        /// The database writes the column (a trigger or a procedure): the object's INSERT and UPDATE leave it out and read it back.
+        /// </summary>
+        public bool IsWrittenByDatabase;
         public string AssocPropertyByForeignKey = string.Empty;
         public bool IsNullableKey;
     }

@@ -82,7 +82,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
         public CommRequestLog(BusinessCore core) : base(core) { }
         /// <summary>
         /// Builds a new entry stamped with local time and a fresh Guid; request must not be null,
-        /// and its key is copied as it is at this moment.
+        /// and its key is copied again when the entry is saved.
         /// </summary>
         public CommRequestLog(BusinessCore core, CommRequest request, short type) : base(core)
         {
@@ -164,7 +164,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
             }
             set
             {
-                SetAttrribute(ref this._Attributes.Guid, value);
+                this._Attributes.Guid = SetAttrribute(ref this._Attributes.Guid, value);
             }
         }
         public Int16 Type
@@ -234,6 +234,9 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 
         protected override void SaveAttrs(bool CheckVersion)
         {
+            // A request saved after this entry was made gives it its key now.
+            if (_CommRequest != null)
+                this._Attributes.IDCommRequest = _CommRequest.IDCommRequest;
             base.SaveAttrs(CheckVersion);
         }
 

@@ -282,7 +282,7 @@ CREATE TABLE dbo.UserRequest (
     intPriority smallint NOT NULL,
     datCreatedOn datetime NULL DEFAULT (GETDATE()),
     intRequestState smallint NOT NULL,
-    intPrevRequestState smallint NOT NULL,
+    intPrevRequestState smallint NOT NULL DEFAULT 0,
     datStateChangedOn datetime NULL,
     datApprovalStatusChangedOn datetime NULL,
     datPostponedTo datetime NULL,
@@ -368,6 +368,20 @@ CREATE TABLE dbo.UserRequestAssignation (
 )
 GO
 
+-- the database stamps a change of a request's state (keeping the state before it), approval status or solution method
+CREATE TRIGGER dbo.trg_UserRequest_Changes ON dbo.UserRequest AFTER UPDATE AS
+BEGIN
+    SET NOCOUNT ON;
+    UPDATE dbo.UserRequest SET datStateChangedOn = GETDATE(),
+        intPrevRequestState = (SELECT d.intRequestState FROM deleted d WHERE d.intIDUserRequest = UserRequest.intIDUserRequest)
+        WHERE intIDUserRequest IN (SELECT i.intIDUserRequest FROM inserted i JOIN deleted d ON d.intIDUserRequest = i.intIDUserRequest WHERE i.intRequestState <> d.intRequestState)
+    UPDATE dbo.UserRequest SET datApprovalStatusChangedOn = GETDATE()
+        WHERE intIDUserRequest IN (SELECT i.intIDUserRequest FROM inserted i JOIN deleted d ON d.intIDUserRequest = i.intIDUserRequest WHERE i.intApprovalStatus <> d.intApprovalStatus)
+    UPDATE dbo.UserRequest SET datSolutionMethodChangedOn = GETDATE()
+        WHERE intIDUserRequest IN (SELECT i.intIDUserRequest FROM inserted i JOIN deleted d ON d.intIDUserRequest = i.intIDUserRequest WHERE i.intSolutionMethod <> d.intSolutionMethod)
+END
+GO
+
 -- the time a notification about a request or a reaction was sent to its user or to the shop
 CREATE PROCEDURE dbo.sp_write_UserRequest_LastSent @intIDUserRequest bigint, @bitToUser bit, @datTime datetime AS
 BEGIN
@@ -423,7 +437,7 @@ CREATE TABLE dbo.ExternalResource (
     intAllowance smallint NOT NULL,
     intInputMethod smallint NOT NULL,
     bitProtected bit NOT NULL,
-    datInsertedOn datetime NULL,
+    datInsertedOn datetime NULL DEFAULT (GETDATE()),
     datAllowanceChangedOn datetime NULL,
     datLastUsedOn datetime NULL
 )
@@ -436,8 +450,17 @@ CREATE TABLE dbo.ExternalResourceUsage (
     intIDISObjectType int NULL,
     strUniqueID nvarchar(100) NULL,
     strPath nvarchar(1000) NULL,
-    datInsertedOn datetime NULL
+    datInsertedOn datetime NULL DEFAULT (GETDATE())
 )
+GO
+
+-- the database stamps a change of a resource's allowance
+CREATE TRIGGER dbo.trg_ExternalResource_Allowance ON dbo.ExternalResource AFTER UPDATE AS
+BEGIN
+    SET NOCOUNT ON;
+    UPDATE dbo.ExternalResource SET datAllowanceChangedOn = GETDATE()
+        WHERE intIDExternalResource IN (SELECT i.intIDExternalResource FROM inserted i JOIN deleted d ON d.intIDExternalResource = i.intIDExternalResource WHERE i.intAllowance <> d.intAllowance)
+END
 GO
 
 -- A new child resource was added under its parent: the parent's other children of the same type whose URL

@@ -37,7 +37,7 @@ sealed class Exec {
 	public string ProcName;
 	public long RowCount;
 	int depth, status;
-	bool procNoCount, returned;
+	bool procNoCount, returned, firing;
 	static readonly byte[] None = Array.Empty<byte>();
 
 	public Exec(Db db, Session s, Buf w) { this.db = db; this.s = s; this.w = w; }
@@ -173,12 +173,49 @@ sealed class Exec {
 
 	void RunSql(List<Tok> t) {
 		var info = Tr.AnalyzeSelect(t, db);
-		foreach (var r in Query(Tr.ToSql(t, this), s.FmtOnly)) {
+		string sql = Tr.ToSql(t, this);
+		var (tbl, ev) = firing || s.FmtOnly ? (null, null) : Target(Tr.StripDbo(t));
+		var trigs = tbl != null ? db.Triggers(tbl, ev) : null;
+		foreach (var r in trigs?.Count > 0 ? Fire(tbl, ev, trigs, sql) : Query(sql, s.FmtOnly)) {
 			if (r.N > 0) { Emit(r, info); RowCount = r.Rows.Count; Done(0xC1, r.Rows.Count); }
 			else if (r.Kw is "INSERT" or "UPDATE" or "DELETE" or "REPLACE" or "WITH") {
 				RowCount = r.Changes;
 				Done(r.Kw == "INSERT" ? 0xC3 : r.Kw == "DELETE" ? 0xC4 : 0xC5, r.Changes);
 			} else DoneNoCount();
+		}
+	}
+
+	/// <summary>The table a statement writes by name, and how (INSERT, UPDATE or DELETE).</summary>
+	static (string, string) Target(List<Tok> t) {
+		string ev = t[0].Up;
+		int i = t.Count > 1 && (t[1].Is("INTO") || t[1].Is("FROM")) ? 2 : 1;
+		return ev is "INSERT" or "UPDATE" or "DELETE" && i < t.Count && t[i].IsName ? (t[i].T, ev) : (null, null);
+	}
+
+	/// <summary>Runs a write to a table with AFTER triggers as SQL Server does: a SQLite TEMP trigger copies the rows
+	/// it writes into the temp tables inserted and deleted, each trigger then runs like a procedure, and an error undoes
+	/// the write. Writes made by a trigger fire no triggers (nested and recursive triggers off); a trigger that inserts
+	/// rows changes SCOPE_IDENTITY().</summary>
+	List<Res> Fire(string tbl, string ev, List<Proc> trigs, string sql) {
+		var cols = db.Run($"PRAGMA table_info({Tr.Q(tbl)})").Select(r => Tr.Q((string)r[1])).ToList();
+		string Copy(string into, string row) => $"INSERT INTO {into} SELECT {string.Join(", ", cols.Select(c => row + "." + c))};";
+		db.Run("SAVEPOINT standin_trigger");
+		try {
+			foreach (var n in new[] { "inserted", "deleted" }) db.Run($"CREATE TEMP TABLE {n} AS SELECT * FROM main.{Tr.Q(tbl)} WHERE 0");
+			db.Run($"CREATE TEMP TRIGGER standin_capture AFTER {ev} ON {Tr.Q(tbl)} BEGIN {(ev == "DELETE" ? "" : Copy("inserted", "NEW"))} {(ev == "INSERT" ? "" : Copy("deleted", "OLD"))} END");
+			List<Res> res;
+			try { res = Query(sql); } finally { db.Run("DROP TRIGGER temp.standin_capture"); }
+			RowCount = res[^1].Changes;
+			firing = true;
+			try { foreach (var p in trigs) CallProc(p, new List<Arg>()); } finally { firing = false; }
+			db.Run("DROP TABLE temp.inserted");
+			db.Run("DROP TABLE temp.deleted");
+			db.Run("RELEASE standin_trigger");
+			return res;
+		} catch {
+			db.Run("ROLLBACK TO standin_trigger");
+			db.Run("RELEASE standin_trigger");
+			throw;
 		}
 	}
 

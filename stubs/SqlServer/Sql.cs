@@ -140,7 +140,7 @@ static class Parser {
 		int st = i;
 		if ((a.Is("CREATE") || a.Is("ALTER")) && i + 1 < t.Count) {
 			int k = t[i + 1].Is("OR") ? i + 3 : i + 1;
-			if (k < t.Count && (t[k].Is("PROC") || t[k].Is("PROCEDURE"))) { i = t.Count; return new Stmt { T = t.GetRange(st, i - st), ProcDef = true }; }
+			if (k < t.Count && (t[k].Is("PROC") || t[k].Is("PROCEDURE") || t[k].Is("TRIGGER"))) { i = t.Count; return new Stmt { T = t.GetRange(st, i - st), ProcDef = true }; }
 		}
 		i = Scan(t, i + 1, a.Up);
 		return new Stmt { T = t.GetRange(st, i - st) };
@@ -482,8 +482,12 @@ sealed class Proc {
 	public bool Replace;
 	public readonly List<PParam> Params = new();
 	public List<Node> Body;
+	/// <summary>For a trigger: its table and the writes that fire it (INSERT, UPDATE, DELETE).</summary>
+	public string Table;
+	public readonly HashSet<string> Events = new();
 
-	/// <summary>CREATE|ALTER [OR ALTER] PROC[EDURE] name [(] @p type [= default] [OUTPUT], … [)] [WITH …] AS body</summary>
+	/// <summary>CREATE|ALTER [OR ALTER] PROC[EDURE] name [(] @p type [= default] [OUTPUT], … [)] [WITH …] AS body,
+	/// or CREATE|ALTER [OR ALTER] TRIGGER name ON table AFTER|FOR INSERT, UPDATE, DELETE AS body</summary>
 	public static Proc Parse(List<Tok> t0) {
 		var t = Tr.StripDbo(t0);
 		int i = 1;
@@ -491,6 +495,7 @@ sealed class Proc {
 		if (t[i].Is("OR")) { p.Replace = true; i += 2; }
 		i++;
 		p.Name = t[i++].T;
+		if (i + 1 < t.Count && t[i].Is("ON")) p.Table = t[i + 1].T;
 		if (i + 1 < t.Count && t[i].Sym(";")) i += 2;
 		bool paren = i < t.Count && t[i].Sym("(");
 		if (paren) i++;
@@ -509,7 +514,10 @@ sealed class Proc {
 			if (i < t.Count && t[i].Sym(",")) i++;
 		}
 		if (paren && i < t.Count && t[i].Sym(")")) i++;
-		while (i < t.Count && !t[i].Is("AS")) i++;
+		for (; i < t.Count && !t[i].Is("AS"); i++) {
+			if (t[i].Is("INSTEAD")) throw new SqlErr(156, "INSTEAD OF triggers are not supported by the SQL Server stand-in.");
+			if (p.Table != null && t[i].Up is "INSERT" or "UPDATE" or "DELETE") p.Events.Add(t[i].Up);
+		}
 		if (i >= t.Count) throw new SqlErr(156, $"Incorrect syntax: no AS in procedure '{p.Name}'.");
 		p.Body = Parser.Parse(t.GetRange(i + 1, t.Count - i - 1));
 		return p;
@@ -616,7 +624,10 @@ sealed class Db {
 		return r;
 	}
 
-	public Proc FindProc(string name) => procs.TryGetValue(Tr.LastName(name), out var p) ? p : null;
+	public Proc FindProc(string name) => procs.TryGetValue(Tr.LastName(name), out var p) && p.Table == null ? p : null;
+
+	public List<Proc> Triggers(string tbl, string ev) =>
+		procs.Values.Where(p => p.Table != null && p.Table.Equals(tbl, StringComparison.OrdinalIgnoreCase) && p.Events.Contains(ev)).ToList();
 
 	public void AddProc(Proc p, string src) {
 		if (!p.Replace && procs.ContainsKey(p.Name)) throw new SqlErr(2714, $"There is already an object named '{p.Name}' in the database.");

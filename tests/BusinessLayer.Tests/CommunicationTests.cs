@@ -35,11 +35,12 @@ namespace BusinessLayer.Tests
             CommHolder holder = new CommHolder(_Core, EnumCommHolderType.UNKNOWN);
             CommRequest request = new CommRequest(_Core);
             holder.CommRequests.Add(request);
+            Guid guid = Guid.NewGuid();
+            CommRequestLog log = new CommRequestLog(_Core, request, (short)EnumCommRequestLog.SENDING) { Message = "sent", Details = "to x", Guid = guid };
             holder.Save();
-            CommRequestLog log = new CommRequestLog(_Core, request, (short)EnumCommRequestLog.SENDING) { Message = "sent", Details = "to x" };
             log.Save();
 
-            CommRequestLog found = new CommRequestLog(_Core, request, log.Guid, false);
+            CommRequestLog found = new CommRequestLog(_Core, request, guid, false);
             Assert.Equal(log.IDCommRequestLog, found.IDCommRequestLog);
             Assert.Equal("sent", found.Message);
             Assert.Equal(request.IDCommRequest, found.CommRequest.IDCommRequest);

@@ -82,6 +82,19 @@ namespace BusinessLayer.Tests
         }
 
         [Fact]
+        public void TheDatabaseStampsTheInsertAndAllowanceChangeTimes()
+        {
+            R res = Saved("https://d.com/a.js", R.EnumUrlType.FULL, null);
+            Assert.True(res.InsertedOn > DateTime.Now.AddMinutes(-5));
+            res.LastUsedOn = DateTime.Now;
+            res.Save();
+            Assert.Equal(DateTime.MinValue, new R(_Core, res.IDExternalResource).AllowanceChangedOn);
+            res.Allowance = R.EnumAllowance.DISABLED;
+            res.Save();
+            Assert.True(new R(_Core, res.IDExternalResource).AllowanceChangedOn > DateTime.Now.AddMinutes(-5));
+        }
+
+        [Fact]
         public void ANewChildTakesOverTheResourcesUnderItsUrl()
         {
             R domain = Saved("https://c.com", R.EnumUrlType.FULLDOMAIN, null);

@@ -73,7 +73,12 @@ namespace BusinessLayer.Tests
             ExternalResourceUsage usage = new ExternalResourceUsage(_Core, res, R.EnumUsageType.CUSTOMTEMPLATE, null, "tpl/x.html", true);
             usage.Save();
 
-            Assert.Equal(usage.IDUsage, new ExternalResourceUsage(_Core, res, R.EnumUsageType.CUSTOMTEMPLATE, null, "tpl/x.html", false).IDUsage);
+            ExternalResourceUsage loaded = new ExternalResourceUsage(_Core, res, R.EnumUsageType.CUSTOMTEMPLATE, null, "tpl/x.html", false);
+            Assert.Equal(usage.IDUsage, loaded.IDUsage);
+            Assert.Equal(1, ShopRows.Count(_Core, "SELECT COUNT(*) FROM ExternalResourceUsage WHERE intIDUsage = @p0 AND datInsertedOn IS NOT NULL", usage.IDUsage));
+            loaded.UsageType = R.EnumUsageType.STANDARDTEMPLATE;
+            loaded.Save();
+            Assert.Equal(usage.IDUsage, new ExternalResourceUsage(_Core, res, R.EnumUsageType.STANDARDTEMPLATE, null, "tpl/x.html", false).IDUsage);
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace BusinessLayer.Tests
             Assert.Equal("cs", loaded.GetLangCode());
             Assert.Equal(shoes.IDLevel, loaded.IDLevel);
             Assert.Equal("", loaded.Title);
+            Assert.False(loaded.FriendlyNameChanged);
             loaded.FriendlyName = "boty";
             Assert.True(loaded.FriendlyNameChanged);
             loaded.FriendlyName = "old";
@@ -76,11 +77,12 @@ namespace BusinessLayer.Tests
         {
             Language cs = ShopRows.Language(_Core, "cs"), en = ShopRows.Language(_Core, "en");
             Level level = NewLevel("derived");
-            new LevelLangAttrs(_Core, level, cs, true) { Name = "A" }.Save();
+            await new LevelLangAttrs(_Core, level, cs, true) { Name = "A" }.SaveAsync();
             new LevelLangAttrs(_Core, level, en, true) { Name = "B" }.Save();
             LevelLangAttrsCollection texts = new LevelLangAttrsCollection(_Core, "LevelLangAttrs", level);
             Assert.Equal("B", texts.FindByLangCode("EN").Name);
             Assert.Equal("A", texts.FindValueByLanguage(cs.IDLanguage).Name);
+            Assert.Equal("a", texts.FindValueByLanguage(cs.IDLanguage).AutoFriendlyName);
             Assert.Null(texts.FindByLangCode("de"));
 
             LevelLangAttrs csTexts = texts.FindValueByLanguage(cs.IDLanguage);

@@ -46,6 +46,11 @@ namespace BusinessLayer.Tests
             Assert.Equal("Name cs", pb.GetLangAttrs(de.IDLanguage).Name);
             Assert.Equal("Name en", pb.GetLangAttrs("en").Name);
             Assert.Equal("name-cs", pb.GetLangAttrs(cs.IDLanguage).AutoFriendlyName);
+            Assert.False(pb.FriendlyNamesChanged);
+            ProductBaseLangAttrs csTexts = pb.GetLangAttrs(cs.IDLanguage);
+            csTexts.FriendlyName = "cz";
+            csTexts.FriendlyName = "";
+            Assert.False(csTexts.FriendlyNameChanged);
 
             pb.SelectedProductLangAttrs.Name = "Big Chair";
             pb.SelectedProductLangAttrs.OldUrl = "http://shop.example/nahrad/volano/8?me=a";

@@ -93,6 +93,8 @@ namespace BusinessLayer.Tests
             holder.RemoveMerchantAttr("Tax");
             Assert.Equal("strict", holder.GetAttr("Mode"));
             Assert.Equal("20", holder.GetAttr("Tax"));
+            holder.SetForcedAttr("Tax", "22");
+            Assert.Equal("22", holder.GetAttr("Tax"));
         }
 
         [Fact]

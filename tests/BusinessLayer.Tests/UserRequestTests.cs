@@ -264,6 +264,12 @@ namespace BusinessLayer.Tests
             Assert.NotEqual(Guid.Empty, reason.guid);
             Assert.Equal(r.IDUserRequest, reason.UserRequest.IDUserRequest);
             Assert.Null(NewRequest().CloseReason);
+
+            UserRequest early = new UserRequest(_Core);
+            UserRequestReaction first = new UserRequestReaction(_Core, early);
+            early.Save();
+            first.Save();
+            Assert.Equal(early.IDUserRequest, new UserRequestReaction(_Core, first.IDReaction).IDUserRequest);
         }
 
         [Fact]
@@ -284,6 +290,11 @@ namespace BusinessLayer.Tests
             UserRequestReaction reaction = AddReaction(r, Reaction.NORMAL_RESPONSE, false, Day(2));
             await r.SetLastSentToAsync(Day(5), true);
             await reaction.SetLastSentToAsync(Day(6), false);
+            r.Title = "Reklamace";
+            r.Save();
+            Assert.Equal(Day(5), r.LastSentToUserOn);
+            reaction.Title = "Odpověď";
+            reaction.Save();
             reaction.WasReadByUser = true;
             r.WasReadByAdmin = true;
             r.LastReadByMainAccount = Day(7);
@@ -299,6 +310,28 @@ namespace BusinessLayer.Tests
             Assert.Equal(Day(6), loadedReaction.LastSentToAdminOn);
             Assert.True(loadedReaction.IsSentToAdmin && loadedReaction.WasSentToAdmin && loadedReaction.WasReadByUser);
             Assert.False(loadedReaction.IsSentToUser || loadedReaction.WasSentToUser || loadedReaction.WasReadByAdmin);
+        }
+
+        [Fact]
+        public void TheDatabaseStampsStateApprovalAndSolutionMethodChanges()
+        {
+            UserRequest r = NewRequest();
+            r.RequestState = UserRequest.EnumRequestState.PROCESSING;
+            r.Save();
+            r.RequestState = UserRequest.EnumRequestState.FINISHED;
+            r.Save();
+            Assert.True(r.StateChangedOn > DateTime.Now.AddMinutes(-5));
+            Assert.Equal(UserRequest.EnumRequestState.PROCESSING, r.PrevRequestState);
+            Assert.Equal(UserRequest.EnumRequestChange.STATE, r.LastAdminChange);
+            Assert.Equal(DateTime.MinValue, r.ApprovalStatusChangedOn);
+
+            r.ApprovalStatus = UserRequest.EnumApprovalStatus.APPROVED;
+            r.SolutionMethod = UserRequest.EnumSolutionMethod.REPAIR;
+            r.Save();
+            UserRequest loaded = new UserRequest(_Core, r.IDUserRequest);
+            Assert.True(loaded.ApprovalStatusChangedOn >= r.StateChangedOn);
+            Assert.True(loaded.SolutionMethodChangedOn >= r.StateChangedOn);
+            Assert.Equal(r.StateChangedOn, loaded.StateChangedOn);
         }
 
         [Fact]
