@@ -166,6 +166,21 @@ namespace Quaretix.InShop.BusinessLayer
             if (_Discount != null && _Discount.IDDiscount != int.MinValue) _Attributes.IDDiscount = _Discount.IDDiscount;
             base.SaveAttrs(CheckVersion);
         }
+        protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
+        {
+            if ((_Discount != null) && ((_Discount.SaveState == EnumSaveState.INSERTED) || (_Discount.SaveState == EnumSaveState.UPDATED)))
+                await this._Discount.SaveAsync();
+            if (_Discount != null && _Discount.IDDiscount != int.MinValue) _Attributes.IDDiscount = _Discount.IDDiscount;
+            await base.SaveAttrsAsync(CheckVersion);
+        }
+        /// <summary>
+        /// A change of the discount makes the link changed, so saving the link (or its product) saves it.
+        /// </summary>
+        protected override void RegisterInnerObjects()
+        {
+            base.RegisterInnerObjects();
+            RegisterInnerObject(_Discount);
+        }
         /// <summary>
         /// For action-type discounts (ACTION, ACTION_DISCOUNT, ACTION_VSTUPNI_CENA), deleting the
         /// link also deletes the discount itself, because that discount belongs to this one product

@@ -208,6 +208,22 @@ namespace BusinessLayer.Tests
         }
 
         [Fact]
+        public async Task AChangedOrNewDiscountIsSavedWithTheProductAlsoAsync()
+        {
+            Product p = new Product(_Core);
+            p.AddMarginToBuyingPrice().Value = 5;
+            p.Save();
+            Product loaded = new Product(_Core, p.IDProduct);
+            loaded.MarginToBuyingPrice.Value = 6;
+            loaded.Save();
+            Assert.Equal(6, new Product(_Core, p.IDProduct).MarginToBuyingPrice.Value);
+
+            loaded.AddActionDiscount().Value = 10;
+            await loaded.SaveAsync();
+            Assert.Equal(10, new Product(_Core, p.IDProduct).ActionDiscount.Value);
+        }
+
+        [Fact]
         public void DiscountLinksAreSavedFoundAndDeletedWithTheirActionDiscount()
         {
             Product p = SavedProduct("D");
