@@ -40,9 +40,12 @@ namespace Quaretix.InShop.BusinessLayer
             _cloneIconsPath = PrepareCloneFolder("icons");
         }
 
+        /// <summary>
+        /// A file kept under the same guid is its own copy and is left as it is.
+        /// </summary>
         private static void CopyIfExists(string source, string target)
         {
-            if (!File.Exists(source)) return;
+            if (!File.Exists(source) || source == target) return;
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(source, target, true);
         }

@@ -86,6 +86,8 @@ namespace Quaretix.InShop.BusinessLayer
                 // Description files are cloned together with the language data. They are matched
                 // by the full path (identFromFilenameWithExt false), and they get fresh guids
                 // unless SameGuidForOtherFiles is set.
+                if (!_BusinessCore.ServerMode)
+                    CreateCloneProcedureForOtherFiles();
                 cloneProductFiles(target, DescriptionFiles, target.DescriptionFiles, false, !options.SameGuidForOtherFiles);
             }
 
@@ -432,6 +434,8 @@ namespace Quaretix.InShop.BusinessLayer
                     existingLangAttrs.Remove(targetAttrs);
                 }
                 target.ProductBase.ProductBaseLangAttrs.Remove(existingLangAttrs);
+                if (!_BusinessCore.ServerMode)
+                    CreateCloneProcedureForOtherFiles();
                 cloneProductFiles(target, DescriptionFiles, target.DescriptionFiles, false, !options.SameGuidForOtherFiles);
             }
 

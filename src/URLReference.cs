@@ -175,12 +175,16 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override void SaveAttrs(bool CheckVersion)
         {
+            // an ISObject set before its owner was saved gives its key now
+            if (_ISObject != null && _ISObject.IDISObject != Int32.MinValue) _Attributes.IDISObject = _ISObject.IDISObject;
             base.SaveAttrs(CheckVersion);
             if (_URLReferenceLangAttrs != null) _URLReferenceLangAttrs.SaveCollection(CheckVersion);
         }
 
         protected override async System.Threading.Tasks.Task SaveAttrsAsync(bool CheckVersion)
         {
+            // an ISObject set before its owner was saved gives its key now
+            if (_ISObject != null && _ISObject.IDISObject != Int32.MinValue) _Attributes.IDISObject = _ISObject.IDISObject;
             await base.SaveAttrsAsync(CheckVersion);
             if (_URLReferenceLangAttrs != null) await _URLReferenceLangAttrs.SaveCollectionAsync(CheckVersion);
         }

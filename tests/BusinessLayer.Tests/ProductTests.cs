@@ -110,6 +110,35 @@ namespace BusinessLayer.Tests
         }
 
         [Fact]
+        public void CloneItemToANewProductStoresItsFilesAndCopiesThemOnDisk()
+        {
+            string files = Path.Combine(Path.GetTempPath(), "clone-" + Guid.NewGuid());
+            _Core.FilesPath = files;
+            Language cs = ShopRows.Language(_Core, "cs");
+            Product src = SavedProduct("FILES");
+            URLReference desc = new URLReference(_Core) { Guid = "d1", Usage = 3, LangInDependent = false, ISObject = src.ISObject };
+            desc.Save();
+            ShopRows.Insert(_Core, "INSERT INTO URLReferenceLangAttrs (intIDURLReference, intIDLanguage, strFileList) VALUES (@p0, @p1, 'desc.html')", desc.IDURLReference, cs.IDLanguage);
+            new URLReference(_Core) { Guid = "f1", FileList = "manual.pdf", Usage = 1, ISObject = src.ISObject }.Save();
+            Directory.CreateDirectory(Path.Combine(files, "files", "d", "d1", "langattrs", "cs"));
+            File.WriteAllText(Path.Combine(files, "files", "d", "d1", "langattrs", "cs", "desc.html"), "desc");
+            Directory.CreateDirectory(Path.Combine(files, "files", "f", "f1"));
+            File.WriteAllText(Path.Combine(files, "files", "f", "f1", "manual.pdf"), "manual");
+
+            Product target = new Product(_Core);
+            src.CloneItemTo(target, new CloneProductOptions(false) { WithLangAttrs = true, WithOtherFiles = true }, null);
+            target.Save();
+            Product t = new Product(_Core, target.IDProduct);
+            Assert.Equal(1, t.ProductFiles.Count);
+            string g = t.DescriptionFiles[0].Guid;
+            Assert.True(File.Exists(Path.Combine(files, "files", g.Substring(0, 1), g, "langattrs", "cs", "desc.html")));
+
+            src.CloneItemTo(new Product(_Core), new CloneProductOptions(false) { WithOtherFiles = true, SameGuidForOtherFiles = true }, null);
+            Assert.Equal("manual", File.ReadAllText(Path.Combine(files, "files", "f", "f1", "manual.pdf")));
+            Directory.Delete(files, true);
+        }
+
+        [Fact]
         public async Task CloneItemToAsyncCopiesOnlyTheChosenSections()
         {
             Currency czk = new Currency(_Core, ShopRows.Insert(_Core, "INSERT INTO Currency (strCode) VALUES ('CZK')"));
