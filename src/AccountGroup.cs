@@ -87,7 +87,8 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Adding and deleting groups is counted against the licence limit of account groups.
+        /// Adding and deleting groups, and making an access group a customer group, is counted against the licence
+        /// limit of account groups.
         /// </summary>
         protected override void SaveAttrs(bool CheckVersion)
         {
@@ -106,7 +107,13 @@ namespace Quaretix.InShop.BusinessLayer
             if (_SaveState == EnumSaveState.INSERTED)
                 BusinessCore.IncAddedCountOrRefuse(_BusinessCore.AccountGroupCountValidator, this);
             else if (IsSignedAsDeleted)
-                _BusinessCore.AccountGroupCountValidator.IncDeletedCount(this);
+            {
+                // only a group the limit counts frees a place: a customer group that is not built in
+                if (Type != EnumAccountGroupType.ACCESSGROUP && !ISObject.BuiltIn)
+                    _BusinessCore.AccountGroupCountValidator.IncDeletedCount(this);
+            }
+            else if (Type != EnumAccountGroupType.ACCESSGROUP && (short?)GetPrevValue("Type") == (short)EnumAccountGroupType.ACCESSGROUP)
+                BusinessCore.IncAddedCountOrRefuse(_BusinessCore.AccountGroupCountValidator, this);
         }
     }
 }

@@ -197,7 +197,11 @@ namespace Quaretix.InShop.BusinessLayer
                     if (product.Forbidden && !prevProduct.PrevForbidden)
                         base.IncDeletedCount(obj);
                     else if (prevProduct.PrevForbidden && !product.Forbidden)
-                        base.IncAddedCount(product);
+                    {
+                        // A refused re-enable does not stay counted.
+                        try { base.IncAddedCount(product); }
+                        catch (EDisabledByRestriction) { base.IncDeletedCount(product); throw; }
+                    }
                 }
         }
 

@@ -519,16 +519,23 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         private void BeforeSaveProduct()
         {
+            // The prices first, so that a product refused for them is not counted; the limit of used price lists
+            // holds for all of the product's prices together.
+            if (!IsSignedAsDeleted && (_Prices != null || _AmountEndPrices != null || _AllPrices != null))
+            {
+                PriceCollection all = new PriceCollection(Prices);
+                foreach (PriceCollection prices in new[] { Prices, AmountEndPrices, _AllPrices })
+                    if (prices != null)
+                        foreach (BaseBusinessObject price in prices.GetItems())
+                            all.Add(price);
+                _BusinessCore.PricesValidator.Validate(all);
+            }
             if (_SaveState == EnumSaveState.INSERTED)
                 BusinessCore.IncAddedCountOrRefuse(_BusinessCore.ProductCountValidator, this);
             else if (IsSignedAsDeleted)
                 _BusinessCore.ProductCountValidator.IncDeletedCount(this);
             else if (_SaveState == EnumSaveState.UPDATED)
                 _BusinessCore.ProductCountValidator.OnEdited(this);
-            if (!IsSignedAsDeleted)
-                foreach (PriceCollection prices in new[] { _Prices, _AmountEndPrices, _AllPrices })
-                    if (prices != null)
-                        _BusinessCore.PricesValidator.Validate(prices);
         }
 
         #endregion

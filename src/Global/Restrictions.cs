@@ -22,7 +22,7 @@ namespace Quaretix.InShop.Global
 
         public static IDictionary<string, Restriction> Table
         {
-            get { return _Table; }
+            get { return new System.Collections.ObjectModel.ReadOnlyDictionary<string, Restriction>(_Table); }
         }
 
         /// <summary>

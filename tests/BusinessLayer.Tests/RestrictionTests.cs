@@ -69,7 +69,7 @@ namespace BusinessLayer.Tests
             ShopRows.Restrict(_Core, "pricelist_count", (lists + 1).ToString());
             ShopRows.Restrict(_Core, "accountgroup_count", "1");
             int builtIn = ShopRows.ISObject(_Core, ISObjectTypeEnum.ACCOUNTGROUP, "BUILTIN", true);
-            ShopRows.Insert(_Core, "INSERT INTO AccountGroup (intIDISObject, strName, intType) VALUES (@p0, 'all', 0)", builtIn);
+            int all = ShopRows.Insert(_Core, "INSERT INTO AccountGroup (intIDISObject, strName, intType) VALUES (@p0, 'all', 0)", builtIn);
 
             PriceList first = new PriceList(_Core);
             first.Save();
@@ -79,15 +79,45 @@ namespace BusinessLayer.Tests
             new PriceList(_Core).Save();
 
             new AccountGroup(_Core) { Name = "dealers" }.Save();
-            new AccountGroup(_Core) { Name = "admins", Type = AccountGroup.EnumAccountGroupType.ACCESSGROUP }.Save();
+            AccountGroup admins = new AccountGroup(_Core) { Name = "admins", Type = AccountGroup.EnumAccountGroupType.ACCESSGROUP };
+            admins.Save();
+            admins.Type = AccountGroup.EnumAccountGroupType.CUSTOMERGROUP;
+            Assert.Throws<EDisabledByRestriction>(() => admins.Save());
+            foreach (int id in new[] { admins.IDAccountGroup, all })
+            {
+                AccountGroup stored = new AccountGroup(_Core, id);
+                stored.SignedAsDeleted(false);
+                stored.Save();
+            }
             EDisabledByRestriction e = Assert.Throws<EDisabledByRestriction>(() => new AccountGroup(_Core) { Name = "vip" }.Save());
             Assert.Equal("Překročen max. povolený počet zákaznických skupin. Nyní: 2, povoleno: 1", e.Message);
+        }
+
+        [Fact]
+        public void ARefusedProductOrReEnableDoesNotStayCounted()
+        {
+            int existing = new MaxEnabledProductCountRestrictionValidator(_Core).OriginalCount;
+            ShopRows.Restrict(_Core, "product_count", (existing + 1).ToString());
+            ShopRows.Restrict(_Core, "usedpricelist_count", "1");
+            Currency czk = new Currency(_Core, ShopRows.Insert(_Core, "INSERT INTO Currency (strCode) VALUES ('CZK')"));
+            Product a = new Product(_Core);
+            a.AddNewPrice(czk, new PriceList(_Core, ShopRows.Insert(_Core, "INSERT INTO PriceList (strExternalID) VALUES ('RPL1')")));
+            Price second = a.AddNewPrice(czk, new PriceList(_Core, ShopRows.Insert(_Core, "INSERT INTO PriceList (strExternalID) VALUES ('RPL2')")));
+            Assert.Throws<EDisabledByRestriction>(() => a.Save());
+            a.Prices.Remove(second);
+            a.Save();
+
+            Product b = NewProduct(true);
+            Assert.Throws<EDisabledByRestriction>(() => new Product(_Core, b.IDProduct) { Forbidden = false }.Save());
+            new Product(_Core, a.IDProduct) { Forbidden = true }.Save();
+            new Product(_Core, b.IDProduct) { Forbidden = false }.Save();
         }
 
         [Fact]
         public void APriceListBeyondTheUsedPriceListLimitIsRefused()
         {
             ShopRows.Restrict(_Core, "usedpricelist_count", "2");
+            Assert.Throws<NotSupportedException>(() => Quaretix.InShop.Global.Restrictions.Table.Remove("usedpricelist_count"));
             Currency czk = new Currency(_Core, ShopRows.Insert(_Core, "INSERT INTO Currency (strCode) VALUES ('CZK')"));
             PriceList[] lists = new PriceList[3];
             for (int i = 0; i < 3; i++)
@@ -102,10 +132,10 @@ namespace BusinessLayer.Tests
             Assert.True(validator.IsValid(p.AllPrices));
             Assert.False(validator.IsValid(new AccountCollection(_Core, "AccountsWithEmail")));
 
-            p.AddNewPrice(czk, lists[2]);
+            p.AddNewAmountPrice(czk, lists[2], 5);
             EDisabledByRestriction e = Assert.Throws<EDisabledByRestriction>(() => p.Save());
             Assert.StartsWith("Překročen počet povolených cenových hladin. Aktuální: 3, max povoleno: 2. Produkt UID: '" + p.UniqueID + "', katalogové číslo: 'PRC'", e.Message);
-            Assert.Equal(2, ShopRows.Count(_Core, "SELECT COUNT(*) FROM Price WHERE intIDProduct = @p0 AND intMinAmount = 0", p.IDProduct));
+            Assert.Equal(3, ShopRows.Count(_Core, "SELECT COUNT(*) FROM Price WHERE intIDProduct = @p0", p.IDProduct));
         }
 
         [Fact]
