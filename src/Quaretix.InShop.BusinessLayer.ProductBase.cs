@@ -819,6 +819,7 @@ namespace Quaretix.InShop.BusinessLayer
 			base.Refresh();
 
 			_CatalogueNumberChanged = false;
+			_OrigCatalogueNumber = _PrevCatalogueNumber = null;
 		}
 
 		public override async System.Threading.Tasks.Task RefreshAsync()
@@ -826,6 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
 			await base.RefreshAsync();
 
 			_CatalogueNumberChanged = false;
+			_OrigCatalogueNumber = _PrevCatalogueNumber = null;
 		}
 
 

@@ -216,11 +216,14 @@ namespace BusinessLayer.Tests
             pb.CatalogueNumber = "D";
             pb.Refresh();
             Assert.False(pb.CatalogueNumberChanged);
+            Assert.Null(pb.PrevCatalogueNumber);
             Assert.Equal("C", pb.CatalogueNumber);
             Assert.Equal(EnumProductType.MAINGROUPINGPRODUCT, pb.TypeEnum);
             Assert.Equal(EnumProductKind.SERVICE, pb.KindEnum);
             Assert.Equal(new DateTime(2024, 3, 1), pb.Date1);
             Assert.Equal(2.5, pb.Number2);
+            pb.CatalogueNumber = "E";
+            Assert.Equal("C", pb.OrigCatalogueNumber);
             Assert.Equal((EnumProductType)9, new ProductBase(_Core, p.IDProductBase) { Type = 9 }.TypeEnum);
         }
 
