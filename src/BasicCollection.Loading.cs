@@ -162,6 +162,8 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			AddEx(businessObject);
 			AddToSubSelections(businessObject);
+			if (_selectedFromColl != null && !_selectedFromColl.List.Contains(businessObject))
+				_selectedFromColl.AddEx(businessObject);
 		}
 
 		internal void AddEx(BaseBusinessObject item)
@@ -174,10 +176,12 @@ namespace Quaretix.InShop.BusinessLayer
 
 		/// <summary>
 		/// Takes the item out; a stored item is marked deleted and deleted when the collection is saved.
+		/// An item that is not in the collection is left alone; a view passes the removal to its source.
 		/// </summary>
 		public virtual void Remove(BaseBusinessObject item)
 		{
 			EnsureLoaded();
+			if (!_List.Contains(item)) return;
 			_List.Remove(item);
 			if (item != null && item.SaveState != EnumSaveState.INSERTED)
 			{
@@ -185,6 +189,7 @@ namespace Quaretix.InShop.BusinessLayer
 					item.SignedAsDeleted(false);
 				_RemovedItems.Add(item);
 			}
+			if (_selectedFromColl != null) _selectedFromColl.Remove(item);
 		}
 
 		public void Remove(BaseBusinessObjectList items)
@@ -269,7 +274,8 @@ namespace Quaretix.InShop.BusinessLayer
 				new[] { typeof(BusinessCore), typeof(MicroCore.ObjectData), typeof(string) }, null);
 			Dictionary<string, object> constraints = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			foreach (WhereFilterValue v in ViewFilter.FilterRoot.AllValues())
-				if (v.CompareOperator == EnumCompareOperator.EQ && v.Value != null && !constraints.ContainsKey(v.ConstraintConfig.Name))
+				if (v.CompareOperator == EnumCompareOperator.EQ && v.Value != null && !constraints.ContainsKey(v.ConstraintConfig.Name)
+					&& (v.Parent.BindOperator == EnumBindOperator.AND || v.Parent.AllValues().Count() == 1))
 					constraints.Add(v.ConstraintConfig.Name, v.Value);
 			foreach (MicroCore.ObjectData row in rows)
 			{

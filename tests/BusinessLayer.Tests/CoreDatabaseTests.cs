@@ -41,6 +41,7 @@ namespace BusinessLayer.Tests
             Assert.Equal(a1, _Core.GetFirstAccountByEmail("a@b.cz").IDAccount);
             Assert.Equal(a2, _Core.GetLastAccountWithEmail("a@b.cz").IDAccount);
             Assert.Equal(a2, _Core.GetLastAccountWithCompanyIDAndEmail("CID-1", "a@b.cz").IDAccount);
+            Assert.Null(_Core.GetLastAccountWithCompanyIDAndEmail("CID-1", "a@b.cz").GetValue("CompanyID"));
             Assert.Null(_Core.GetFirstAccountByCompanyID("NONE"));
             Assert.Null(_Core.GetLastAccountWithEmail("none@b.cz"));
 
@@ -239,6 +240,33 @@ namespace BusinessLayer.Tests
             BasicCollection sorted = BasicCollection.GetSortedCollection(view, all);
             Assert.Same(view.GetItems()[0], sorted.GetItems()[0]);
             Assert.Equal(all.Count, sorted.Count);
+        }
+
+        [Fact]
+        public void AViewPassesAddAndRemoveToItsSourceAndAStrangerIsLeftAlone()
+        {
+            var g = EnumObjectStateGroup.USERREQUESTS;
+            StateHolder holder = new StateHolder(_Core), other = new StateHolder(_Core);
+            holder.SetState(g, "V_A", 1L);
+            holder.SetState(g, "V_B", 2L);
+            holder.Save();
+            other.SetState(g, "V_A", 1L);
+            other.Save();
+
+            var all = new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", holder);
+            BasicCollection view = all.SelectForKeys(new JSKeys("IntValue:1"));
+            ObjectStateValue kept = new ObjectStateValue(_Core, holder, _Core.GetObjectStateKey("V_C", g, typeof(long), true));
+            ObjectStateValue dropped = new ObjectStateValue(_Core, holder, _Core.GetObjectStateKey("V_D", g, typeof(long), true));
+            view.Add(kept);
+            view.Add(dropped);
+            view.Remove(dropped);
+            view.Add(all[1]);
+            Assert.Equal(3, all.Count);
+            all.Remove(new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", other)[0]);
+            all.SaveCollection();
+
+            Assert.Equal(new[] { "V_A", "V_B", "V_C" }, new StateHolder(_Core, holder.IDStateHolder).AllObjectStates.GetItems().Select(v => ((ObjectStateValue)v).StateKey.KeyCode));
+            Assert.Equal(1L, new StateHolder(_Core, other.IDStateHolder).GetState(g, "V_A", 0L));
         }
     }
 }
