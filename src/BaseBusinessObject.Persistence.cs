@@ -460,6 +460,7 @@ namespace Quaretix.InShop.BusinessLayer
 			bool main = _BusinessCore.MainSavingObject == null;
 			if (main) _BusinessCore.MainSavingObject = this;
 			_saving = true;
+			_LastSaveState = _SaveState;
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
@@ -492,6 +493,7 @@ namespace Quaretix.InShop.BusinessLayer
 			bool main = _BusinessCore.MainSavingObject == null;
 			if (main) _BusinessCore.MainSavingObject = this;
 			_saving = true;
+			_LastSaveState = _SaveState;
 			try
 			{
 				EnumSaveState state = GetTotalSaveState();
@@ -547,7 +549,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		private void WriteOwnRow()
 		{
-			_LastSaveState = _SaveState;
+			EnumSaveState state = _SaveState;
 			switch (_SaveState)
 			{
 				case EnumSaveState.INSERTED: Insert(); break;
@@ -555,7 +557,7 @@ namespace Quaretix.InShop.BusinessLayer
 				case EnumSaveState.DELETED:
 				case EnumSaveState.FORCEDELETED: Delete(_SaveState == EnumSaveState.FORCEDELETED); break;
 			}
-			SavedAs(_LastSaveState);
+			SavedAs(state);
 		}
 
 		private void SavedAs(EnumSaveState state)

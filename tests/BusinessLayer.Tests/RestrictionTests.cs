@@ -152,6 +152,11 @@ namespace BusinessLayer.Tests
             EDisabledByRestriction e = Assert.Throws<EDisabledByRestriction>(() => profile.Save());
             Assert.Equal("Na prodejně je povoleno používat jen 2 jazyků.", e.Message);
             Assert.Equal(2, ShopRows.Count(_Core, "SELECT COUNT(*) FROM ProfileLanguage WHERE intIDProfile = @p0", profile.IDProfile));
+
+            int id = profile.IDProfile;
+            profile.ProfileLanguages.Remove(profile.ProfileLanguages[2]);
+            profile.Save();
+            Assert.Equal(id, profile.IDProfile);
         }
     }
 }
