@@ -22,7 +22,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// The object of the type with the code; throws EdbItmNotExists when there is none.
         /// </summary>
         protected ISObjectBaseWithSetting(int isObjectType, BusinessCore inBusinessCore, string code)
-            : base(isObjectType, inBusinessCore)
+            : base(inBusinessCore)
         {
             LoadByForeignKeys(new[] { "Code" }, new object[] { code });
         }

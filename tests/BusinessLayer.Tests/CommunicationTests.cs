@@ -61,6 +61,11 @@ namespace BusinessLayer.Tests
             Assert.Equal(service.IDCommService, loaded.IDCommService);
             Assert.Equal((int)ISObjectTypeEnum.COMMSERVICE, new CommService(_Core, service.IDCommService).ISObject.IDISObjectType);
             Assert.Throws<EdbItmNotExists>(() => new CommService(_Core, "NONE"));
+
+            int records = ShopRows.Count(_Core, "SELECT COUNT(*) FROM ISObject");
+            loaded.Name = "Mail 2";
+            loaded.Save();
+            Assert.Equal(records, ShopRows.Count(_Core, "SELECT COUNT(*) FROM ISObject"));
         }
     }
 }
