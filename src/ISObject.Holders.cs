@@ -89,6 +89,14 @@ namespace Quaretix.InShop.BusinessLayer
             }
             if (_LogHolder != null)
             {
+                // another copy of the record may have stored a log since this one was read: the new entries go to it
+                LogHolder stored = _LogHolder.IsInserted && PrimaryKey != INT_NULL_KEY ? new ISObject(_BusinessCore, PrimaryKey).LogHolder : null;
+                if (stored != null)
+                {
+                    foreach (ObjectLog entry in _LogHolder.ObjectLog)
+                        stored.ObjectLog.Add(entry);
+                    _LogHolder = stored;
+                }
                 _LogHolder.Save(CheckVersion);
                 _Attributes.IDLogHolder = SetAttrribute(ref _Attributes.IDLogHolder, _LogHolder.IDLogHolder, "LogHolder");
             }

@@ -104,6 +104,19 @@ namespace BusinessLayer.Tests
         }
 
         [Fact]
+        public void ChangesOfTwoDeliveryMethodsReachTheOneLogOfTheOrder()
+        {
+            Order order = AddOrder();
+            AddDeliveryMethod(order, 0, "", false);
+            AddDeliveryMethod(order, 0, "", false);
+            OrderDeliveryMethodCollection methods = new OrderDeliveryMethodCollection(_Core, "OrderDeliveryMethods", order);
+            methods[0].DeliveryState = 1;
+            methods[1].DeliveryState = 2;
+            methods.SaveCollection();
+            Assert.Equal(2, Logs(order).Length);
+        }
+
+        [Fact]
         public void TrackingCodeStateAndCancellationChangesAreLoggedToTheOrder()
         {
             Order order = AddOrder();
