@@ -47,6 +47,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public AccountGroup(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.ACCOUNTGROUP, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public AccountGroup(BusinessCore inBusinessCore)
             : base((int)ISObjectTypeEnum.ACCOUNTGROUP, inBusinessCore)
         {

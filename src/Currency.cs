@@ -47,6 +47,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public Currency(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.CURRENCY, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public int IDCurrency
         {
             get { return _Attributes.IDCurrency; }

@@ -45,6 +45,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public DeliveryMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.DELIVERYMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public int IDDeliveryMethod
         {
             get { return _Attributes.IDDeliveryMethod; }

@@ -55,23 +55,28 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// A new record of an object of the type, with a new UniqueID.
+        /// A new record of an object of the type, with a new UniqueID, which is its external ID when none is given.
         /// </summary>
-        internal ISObject(BusinessCore inBusinessCore, int isObjectType, string externalID)
+        internal ISObject(BusinessCore inBusinessCore, int isObjectType, string externalID, int nestID = INT_NULL_KEY)
             : base(inBusinessCore)
         {
             _Attributes.IDISObjectType = isObjectType;
             _Attributes.UniqueID = Guid.NewGuid().ToString().ToUpper();
-            _Attributes.ExternalID = externalID ?? String.Empty;
+            _Attributes.ExternalID = externalID ?? _Attributes.UniqueID;
+            _Attributes.IDNest = nestID;
         }
 
         /// <summary>
-        /// The record of the object of the type with the external ID; throws EdbItmNotExists when there is none.
+        /// The record of the object of the type with the external ID, in the nest when one is given; throws
+        /// EdbItmNotExists when there is none.
         /// </summary>
-        internal ISObject(BusinessCore inBusinessCore, int isObjectType, string externalID, bool byExternalID)
+        internal ISObject(BusinessCore inBusinessCore, int isObjectType, string externalID, int nestID, bool byExternalID)
             : base(inBusinessCore)
         {
-            LoadByForeignKeys(new[] { "IDISObjectType", "ExternalID" }, new object[] { isObjectType, externalID });
+            if (nestID == INT_NULL_KEY)
+                LoadByForeignKeys(new[] { "IDISObjectType", "ExternalID" }, new object[] { isObjectType, externalID });
+            else
+                LoadByForeignKeys(new[] { "IDISObjectType", "ExternalID", "IDNest" }, new object[] { isObjectType, externalID, nestID });
         }
 
         public int IDISObject

@@ -79,7 +79,7 @@ namespace Quaretix.InShop.BusinessLayer
         private void EnsureISObject()
         {
             if (ISObject == null && IDISObject == Int32.MinValue)
-                _ISObject = new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
+                _ISObject = new ISObject(_BusinessCore, _NewISObjectType, null);
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ namespace Quaretix.InShop.BusinessLayer
     public abstract partial class ISObjectBase : BaseBusinessObject
     {
         private int _NewISObjectType = Int32.MinValue;
-        private string _NewExternalID;
         private ISObject _ISObject;
 
         protected ISObjectBase()
@@ -59,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         /// <summary>
         /// The object of the type with the external ID; a missing one throws EdbItmNotExists when asked to,
-        /// else a new object with that external ID is made.
+        /// else a new object with that external ID and nest is made.
         /// </summary>
         protected ISObjectBase(int isObjectType, BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
             : base(inBusinessCore)
@@ -67,14 +66,14 @@ namespace Quaretix.InShop.BusinessLayer
             _NewISObjectType = isObjectType;
             try
             {
-                ISObject isObject = new ISObject(inBusinessCore, isObjectType, inExternalID, true);
+                ISObject isObject = new ISObject(inBusinessCore, isObjectType, inExternalID, NestID, true);
                 LoadByForeignKeys(new[] { "IDISObject" }, new object[] { isObject.IDISObject });
                 _ISObject = isObject;
             }
             catch (EdbItmNotExists)
             {
                 if (InvokeErrorOnMissing) throw;
-                _NewExternalID = inExternalID;
+                _ISObject = new ISObject(inBusinessCore, isObjectType, inExternalID, NestID);
             }
         }
 
@@ -124,7 +123,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             if (_SaveState == EnumSaveState.INSERTED && ISObjectAttributes.IDISObject == Int32.MinValue)
             {
-                ISObject isObject = _ISObject ?? new ISObject(_BusinessCore, _NewISObjectType, _NewExternalID);
+                ISObject isObject = _ISObject ?? new ISObject(_BusinessCore, _NewISObjectType, null);
                 isObject.Save();
                 ISObjectAttributes.IDISObject = isObject.IDISObject;
                 _ISObject = isObject;

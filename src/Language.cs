@@ -46,6 +46,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public Language(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.LANGUAGE, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         /// <summary>
         /// The language with the code; EdbItmNotExists when there is none.
         /// </summary>

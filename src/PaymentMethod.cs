@@ -49,6 +49,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public PaymentMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.PAYMENTMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public PaymentMethod(BusinessCore inBusinessCore)
             : base((int)ISObjectTypeEnum.PAYMENTMETHOD, inBusinessCore)
         {

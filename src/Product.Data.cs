@@ -77,6 +77,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public Product(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.PRODUCT, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         /// <summary>
         /// A new product with a new base product.
         /// </summary>

@@ -46,6 +46,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
+        public Profile(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.PROFILE, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        {
+        }
+
         public Profile(BusinessCore inBusinessCore)
             : base((int)ISObjectTypeEnum.PROFILE, inBusinessCore)
         {

@@ -268,5 +268,23 @@ namespace BusinessLayer.Tests
             Assert.Equal(new[] { "V_A", "V_B", "V_C" }, new StateHolder(_Core, holder.IDStateHolder).AllObjectStates.GetItems().Select(v => ((ObjectStateValue)v).StateKey.KeyCode));
             Assert.Equal(1L, new StateHolder(_Core, other.IDStateHolder).GetState(g, "V_A", 0L));
         }
+
+        [Fact]
+        public void ShopObjectsAreFoundByTypeExternalIDAndNest()
+        {
+            Order first = new Order(_Core), second = new Order(_Core);
+            first.Save();
+            second.Save();
+            ISObjectType orders = _Core.GetISObjectType((int)ISObjectTypeEnum.ORDER);
+            Assert.Equal(second.IDOrder, ((Order)_Core.GetISObjectByExternalID(orders, second.UniqueID)).IDOrder);
+            foreach (ISObjectTypeEnum type in Enum.GetValues(typeof(ISObjectTypeEnum)))
+                Assert.Null(_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)type), "NONE"));
+
+            int nest = _Core.ServerNest.IDNest;
+            Order inNest = new Order(_Core, "NEST-1", nest, false);
+            inNest.Save();
+            Assert.Equal(nest, ShopRows.Count(_Core, "SELECT intIDNest FROM ISObject WHERE intIDISObject = @p0", inNest.IDISObject));
+            Assert.Throws<EdbItmNotExists>(() => new Order(_Core, "NEST-1", nest + 1, true));
+        }
     }
 }
