@@ -817,6 +817,7 @@ namespace Quaretix.InShop.BusinessLayer
 				}
 				else
 				{
+					O = null;
 					if (this.GetPropertyInfo(PreviousO, prName) != null)
 						O = GetObject(PreviousO, prName);
 

@@ -172,6 +172,7 @@ namespace BusinessLayer.Tests
             ObjectStateValue value = (ObjectStateValue)loaded.GetValue("AllObjectStates[0]");
             value.SetValue("StateKey.DataType", "Changed");
             Assert.Equal("Changed", value.StateKey.DataType);
+            Assert.Throws<EObjectIsNull>(() => value.SetValue("StateKey.Nope.DataType", "Oops"));
             value.SetValue("StringValue", "two");
             Assert.Equal("two", value.StringValue);
             Assert.Equal(EnumSaveState.UPDATED, value.SaveState);
