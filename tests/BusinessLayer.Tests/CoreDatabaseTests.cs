@@ -41,6 +41,7 @@ namespace BusinessLayer.Tests
             Assert.Equal(a1, _Core.GetFirstAccountByEmail("a@b.cz").IDAccount);
             Assert.Equal(a2, _Core.GetLastAccountWithEmail("a@b.cz").IDAccount);
             Assert.Equal(a2, _Core.GetLastAccountWithCompanyIDAndEmail("CID-1", "a@b.cz").IDAccount);
+            Assert.Null(_Core.GetLastAccountWithCompanyIDAndEmail("CID-1", "a@b.cz").GetValue("CompanyID"));
             Assert.Null(_Core.GetFirstAccountByCompanyID("NONE"));
             Assert.Null(_Core.GetLastAccountWithEmail("none@b.cz"));
 
@@ -171,6 +172,7 @@ namespace BusinessLayer.Tests
             ObjectStateValue value = (ObjectStateValue)loaded.GetValue("AllObjectStates[0]");
             value.SetValue("StateKey.DataType", "Changed");
             Assert.Equal("Changed", value.StateKey.DataType);
+            Assert.Throws<EObjectIsNull>(() => value.SetValue("StateKey.Nope.DataType", "Oops"));
             value.SetValue("StringValue", "two");
             Assert.Equal("two", value.StringValue);
             Assert.Equal(EnumSaveState.UPDATED, value.SaveState);
@@ -239,6 +241,51 @@ namespace BusinessLayer.Tests
             BasicCollection sorted = BasicCollection.GetSortedCollection(view, all);
             Assert.Same(view.GetItems()[0], sorted.GetItems()[0]);
             Assert.Equal(all.Count, sorted.Count);
+        }
+
+        [Fact]
+        public void AViewPassesAddAndRemoveToItsSourceAndAStrangerIsLeftAlone()
+        {
+            var g = EnumObjectStateGroup.USERREQUESTS;
+            StateHolder holder = new StateHolder(_Core), other = new StateHolder(_Core);
+            holder.SetState(g, "V_A", 1L);
+            holder.SetState(g, "V_B", 2L);
+            holder.Save();
+            other.SetState(g, "V_A", 1L);
+            other.Save();
+
+            var all = new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", holder);
+            BasicCollection view = all.SelectForKeys(new JSKeys("IntValue:1"));
+            ObjectStateValue kept = new ObjectStateValue(_Core, holder, _Core.GetObjectStateKey("V_C", g, typeof(long), true));
+            ObjectStateValue dropped = new ObjectStateValue(_Core, holder, _Core.GetObjectStateKey("V_D", g, typeof(long), true));
+            view.Add(kept);
+            view.Add(dropped);
+            view.Remove(dropped);
+            view.Add(all[1]);
+            Assert.Equal(3, all.Count);
+            all.Remove(new ObjectStateValueCollectionForStateHolder(_Core, "ObjectStates", other)[0]);
+            all.SaveCollection();
+
+            Assert.Equal(new[] { "V_A", "V_B", "V_C" }, new StateHolder(_Core, holder.IDStateHolder).AllObjectStates.GetItems().Select(v => ((ObjectStateValue)v).StateKey.KeyCode));
+            Assert.Equal(1L, new StateHolder(_Core, other.IDStateHolder).GetState(g, "V_A", 0L));
+        }
+
+        [Fact]
+        public void ShopObjectsAreFoundByTypeExternalIDAndNest()
+        {
+            Order first = new Order(_Core), second = new Order(_Core);
+            first.Save();
+            second.Save();
+            ISObjectType orders = _Core.GetISObjectType((int)ISObjectTypeEnum.ORDER);
+            Assert.Equal(second.IDOrder, ((Order)_Core.GetISObjectByExternalID(orders, second.UniqueID)).IDOrder);
+            foreach (ISObjectTypeEnum type in Enum.GetValues(typeof(ISObjectTypeEnum)))
+                Assert.Null(_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)type), "NONE"));
+
+            int nest = _Core.ServerNest.IDNest;
+            Order inNest = new Order(_Core, "NEST-1", nest, false);
+            inNest.Save();
+            Assert.Equal(nest, ShopRows.Count(_Core, "SELECT intIDNest FROM ISObject WHERE intIDISObject = @p0", inNest.IDISObject));
+            Assert.Throws<EdbItmNotExists>(() => new Order(_Core, "NEST-1", nest + 1, true));
         }
     }
 }
