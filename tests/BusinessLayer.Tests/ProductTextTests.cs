@@ -80,9 +80,12 @@ namespace BusinessLayer.Tests
         {
             Language cs = ShopRows.Language(_Core, "cs");
             Product p = NewProduct(cs);
-            ProductBaseLangAttrs texts = new ProductBase(_Core, p.IDProductBase).ProductBaseLangAttrs[0];
+            ProductBase pb = new ProductBase(_Core, p.IDProductBase);
+            ProductBaseLangAttrs texts = pb.ProductBaseLangAttrs[0];
             Assert.True(await texts.SetDerivedFieldAsync(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE, "abc"));
             Assert.Equal("abc", texts.GetDerivedFieldText(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE));
+            pb.AllDerivedTexts.SaveCollection();
+            Assert.Equal("abc", new ProductBase(_Fixture.NewCore(), p.IDProductBase).ProductBaseLangAttrs[0].GetDerivedFieldText(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE));
             Assert.False(await texts.SetDerivedFieldAsync(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE, "abc"));
             Assert.True(await texts.SetDerivedFieldAsync(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE, ""));
             Assert.Null(texts.GetDerivedFieldText(EnumProductTextField.NAME, EnumProductTextDerivate.CSPNONCE));
