@@ -87,7 +87,10 @@ namespace Quaretix.InShop.BusinessLayer
                 // by the full path (identFromFilenameWithExt false), and they get fresh guids
                 // unless SameGuidForOtherFiles is set.
                 if (!_BusinessCore.ServerMode)
+                {
                     CreateCloneProcedureForOtherFiles();
+                    CreateCloneProcedureForIcon();
+                }
                 cloneProductFiles(target, DescriptionFiles, target.DescriptionFiles, false, !options.SameGuidForOtherFiles);
             }
 
@@ -435,7 +438,10 @@ namespace Quaretix.InShop.BusinessLayer
                 }
                 target.ProductBase.ProductBaseLangAttrs.Remove(existingLangAttrs);
                 if (!_BusinessCore.ServerMode)
+                {
                     CreateCloneProcedureForOtherFiles();
+                    CreateCloneProcedureForIcon();
+                }
                 cloneProductFiles(target, DescriptionFiles, target.DescriptionFiles, false, !options.SameGuidForOtherFiles);
             }
 

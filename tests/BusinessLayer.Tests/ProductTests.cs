@@ -110,13 +110,13 @@ namespace BusinessLayer.Tests
         }
 
         [Fact]
-        public void CloneItemToANewProductStoresItsFilesAndCopiesThemOnDisk()
+        public async Task CloneItemToANewProductStoresItsFilesAndCopiesThemOnDisk()
         {
             string files = Path.Combine(Path.GetTempPath(), "clone-" + Guid.NewGuid());
             _Core.FilesPath = files;
             Language cs = ShopRows.Language(_Core, "cs");
             Product src = SavedProduct("FILES");
-            URLReference desc = new URLReference(_Core) { Guid = "d1", Usage = 3, LangInDependent = false, ISObject = src.ISObject };
+            URLReference desc = new URLReference(_Core) { Guid = "d1", Usage = 3, IconGuid = "icon-d", LangInDependent = false, ISObject = src.ISObject };
             desc.Save();
             ShopRows.Insert(_Core, "INSERT INTO URLReferenceLangAttrs (intIDURLReference, intIDLanguage, strFileList) VALUES (@p0, @p1, 'desc.html')", desc.IDURLReference, cs.IDLanguage);
             new URLReference(_Core) { Guid = "f1", FileList = "manual.pdf", Usage = 1, ISObject = src.ISObject }.Save();
@@ -124,6 +124,8 @@ namespace BusinessLayer.Tests
             File.WriteAllText(Path.Combine(files, "files", "d", "d1", "langattrs", "cs", "desc.html"), "desc");
             Directory.CreateDirectory(Path.Combine(files, "files", "f", "f1"));
             File.WriteAllText(Path.Combine(files, "files", "f", "f1", "manual.pdf"), "manual");
+            Directory.CreateDirectory(Path.Combine(files, "icons", "77"));
+            File.WriteAllText(Path.Combine(files, "icons", "77", "icon-d"), "icon");
 
             Product target = new Product(_Core);
             src.CloneItemTo(target, new CloneProductOptions(false) { WithLangAttrs = true, WithOtherFiles = true }, null);
@@ -135,6 +137,13 @@ namespace BusinessLayer.Tests
 
             src.CloneItemTo(new Product(_Core), new CloneProductOptions(false) { WithOtherFiles = true, SameGuidForOtherFiles = true }, null);
             Assert.Equal("manual", File.ReadAllText(Path.Combine(files, "files", "f", "f1", "manual.pdf")));
+
+            // Texts only (a source that has not cloned other files): the icon of a cloned description file is copied too.
+            Product textsOnly = new Product(_Core), textsOnlyAsync = new Product(_Core);
+            new Product(_Core, src.IDProduct).CloneItemTo(textsOnly, new CloneProductOptions(false) { WithLangAttrs = true }, null);
+            await new Product(_Core, src.IDProduct).CloneItemToAsync(textsOnlyAsync, new CloneProductOptions(false) { WithLangAttrs = true }, null);
+            foreach (Product clone in new[] { textsOnly, textsOnlyAsync })
+                Assert.Single(Directory.GetFiles(Path.Combine(files, "icons"), clone.DescriptionFiles[0].IconGuid, SearchOption.AllDirectories));
             Directory.Delete(files, true);
         }
 
