@@ -880,7 +880,7 @@ namespace Quaretix.InShop.BusinessLayer
 						else
 							O = null;
 					}
-					else if (!String.IsNullOrEmpty(strItemIndex))
+					else if (O != null && !String.IsNullOrEmpty(strItemIndex))
 					{
 						var indexer = O.GetType().GetProperty("Item", new Type[] { typeof(string) });
 						if (indexer != null)

@@ -299,7 +299,7 @@ namespace Quaretix.InShop.BusinessLayer
                     else
                     {
                         // Keys compare case-insensitively by the current culture. A name listed
-                        // twice in the semicolon list makes Add throw, and a trailing ';' adds an
+                        // twice in the semicolon list is kept once, and a trailing ';' adds an
                         // empty key.
                         _AllowedQueries = new Dictionary<string, bool>(StringComparer.CurrentCultureIgnoreCase);
                         string query = System.Web.Configuration.WebConfigurationManager.AppSettings["BusinessConfig.AllowedQueries"];
@@ -308,7 +308,7 @@ namespace Quaretix.InShop.BusinessLayer
                             String[] queries = query.Split(';');
                             foreach (String q in queries)
                             {
-                                _AllowedQueries.Add(q, true);
+                                _AllowedQueries[q] = true;
                             }
                         }
                         return _AllowedQueries;
@@ -569,22 +569,26 @@ namespace Quaretix.InShop.BusinessLayer
         internal ObjectStateKey GetObjectStateKey(String inStateKeyCode, EnumObjectStateGroup inGroup, Type type, Boolean createNewIfNotExists)
         {
             Tuple<EnumObjectStateGroup, string> keyTuple = null;
-            // The cache is static and filled once from the database. The null check sits outside
-            // the lock, so two threads may both rebuild it. Keys added to the database later by
-            // other processes are not seen.
+            // The cache is static and filled once from the database. It is built under the lock and
+            // published only when full, so no thread sees it half loaded. Keys added to the database
+            // later by other processes are not seen.
             if (_ObjectStateKeys == null)
             {
                 lock (_ObjectStateKeysLock)
                 {
-                    _ObjectStateKeys = new ConcurrentDictionary<Tuple<EnumObjectStateGroup, string>, ObjectStateKey>();
-                    ObjectStateKeyCollection keys = new ObjectStateKeyCollection(this, "AllObjectStateKeys");
-
-                    for (Int32 i = 0; i < keys.Count; i++)
+                    if (_ObjectStateKeys == null)
                     {
-                        ObjectStateKey k = keys[i];
-                        keyTuple = new Tuple<EnumObjectStateGroup, string>(k.StateGroup, k.KeyCode);
+                        var cache = new ConcurrentDictionary<Tuple<EnumObjectStateGroup, string>, ObjectStateKey>();
+                        ObjectStateKeyCollection keys = new ObjectStateKeyCollection(this, "AllObjectStateKeys");
 
-                        _ObjectStateKeys.TryAdd(keyTuple, k);
+                        for (Int32 i = 0; i < keys.Count; i++)
+                        {
+                            ObjectStateKey k = keys[i];
+                            keyTuple = new Tuple<EnumObjectStateGroup, string>(k.StateGroup, k.KeyCode);
+
+                            cache.TryAdd(keyTuple, k);
+                        }
+                        _ObjectStateKeys = cache;
                     }
                 }
             }

@@ -68,14 +68,12 @@ namespace Quaretix.InShop.BusinessLayer
         VERIFIED_TAXIDONLY = 3,
         VERIFIED_FULL = 4,
         /// <summary>
-        /// Failure states are negative and success states positive. ADDRESS_PARTIAL and
-        /// NAME_MISMATCH share -3, so a stored -3 cannot tell them apart, and ToString returns only
-        /// one of the two names.
+        /// Failure states are negative and success states positive.
         /// </summary>
         FAILED = -99,
         ADDRESS_MISMATCH = -4,     
         ADDRESS_PARTIAL = -3,
-        NAME_MISMATCH = -3,
+        NAME_MISMATCH = -5,
         NAME_PARTIAL = -2,
         TAXID_INVALID = -1
     }
@@ -467,12 +465,8 @@ namespace Quaretix.InShop.BusinessLayer
 
         ADDREACTION_TOADMIN = 63,
         ADDDOCUMENT_TOADMIN = 64,
-        /// <summary>
-        /// ADDREACTION_TOUSER and ADDDOCUMENT_TOUSER repeat the values of the TOADMIN entries, 63
-        /// and 64, so parsing or ToString cannot tell user from admin.
-        /// </summary>
-        ADDREACTION_TOUSER = 63,
-        ADDDOCUMENT_TOUSER = 64
+        ADDREACTION_TOUSER = 65,
+        ADDDOCUMENT_TOUSER = 66
     }
 
     public enum EnumEetCancelOrderMode

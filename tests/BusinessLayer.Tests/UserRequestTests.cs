@@ -157,6 +157,11 @@ namespace BusinessLayer.Tests
             Assert.Equal("RequestApprovalStatusUpdated", log[8].TemplateKey);
             Assert.Equal("APPROVED;DECLINED", log[8].AddInfo);
             Assert.Equal("RequestOpened", log[9].TemplateKey);
+
+            loaded = new UserRequest(_Core, r.IDUserRequest);
+            loaded.ISObject.LogHolder.AddNewObjectLog(EnumLogType.MAILLOG, EnumLogRecordType.ADDREACTION_TOUSER, _Core.LogSourceType, "ReactionSent", null, null, null, null, true);
+            loaded.ISObject.Save();
+            Assert.NotEqual(EnumLogRecordType.ADDREACTION_TOADMIN, new UserRequest(_Core, r.IDUserRequest).AllChangeLog[10].RecordType);
         }
 
         [Fact]
