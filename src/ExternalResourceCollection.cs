@@ -39,7 +39,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		internal override BaseModule Get_Module()
 		{
-			return _BusinessCore.MicroCore.Catalogue.Prices.PriceList;
+			return _BusinessCore.MicroCore.Bases.BaseModule;
 		}
 
 

@@ -75,10 +75,12 @@ namespace Quaretix.InShop.BusinessLayer
                 }
 				catch (EdbItmNotExists)
 				{
-					// When the record is missing and creation is not requested, the exception is
-					// swallowed and the object stays with its unloaded attributes.
+					// When the record is missing and creation is not requested, the not-found
+					// error goes to the caller.
 					if (CreateNewIfNotExists)
 						createNew(inExternalResource, usageType, inISObjectBase, inPath);
+					else
+						throw;
 				}
             }
             else if (CreateNewIfNotExists)

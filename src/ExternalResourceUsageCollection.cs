@@ -36,7 +36,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		internal override BaseModule Get_Module()
 		{
-			return _BusinessCore.MicroCore.Catalogue.Prices.PriceList;
+			return _BusinessCore.MicroCore.Bases.BaseModule;
 		}
 
 
@@ -94,10 +94,9 @@ namespace Quaretix.InShop.BusinessLayer
 			if (_tableSearchByConfigPath == null)
 				await fillSearchByConfigPathTableAsync();
 
-			// This key joins config and property with ':', while FindItemAsync above joins them
-			// with '.'. The table is keyed by the stored item.Path, so a lookup finds something
-			// only when the stored path uses the same separator as this key.
-			var key = new SearchByConfigPathKey($"{config}:{property}", (int)isoType, uniqueID);
+			// The table is keyed by the stored item.Path, which joins config and property with '.',
+			// as FindItemAsync above does.
+			var key = new SearchByConfigPathKey($"{config}.{property}", (int)isoType, uniqueID);
 			ExternalResourceUsageCollection result;
 			// Returns null, not an empty collection, when no usage has this path, object type and
 			// unique ID.

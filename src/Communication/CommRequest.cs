@@ -117,9 +117,10 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 			    }
 			    catch (Misc.Exceptions.EdbItmNotExists)
 			    {
-				    // When the entry is missing and creation is off, the exception is swallowed
-				    // and the object stays unloaded.
+				    // When the entry is missing and creation is off, the not-found error goes to
+				    // the caller.
 				    if (CreateNewIfNotExists) CreateNew(request, guid);
+				    else throw;
 			    }
 		    }
 		    else if (CreateNewIfNotExists) CreateNew(request, guid);

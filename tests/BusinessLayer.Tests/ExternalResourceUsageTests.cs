@@ -113,7 +113,7 @@ namespace BusinessLayer.Tests
             CommService service = NewService("CONFIG");
             R res = SavedResource("https://v.com/logo.png");
             new ExternalResourceUsage(_Core, res, R.EnumUsageType.CONFIG, service, "Header.Logo", true).Save();
-            new ExternalResourceUsage(_Core, res, R.EnumUsageType.CONFIG, service, "Footer:Logo", true).Save();
+            new ExternalResourceUsage(_Core, res, R.EnumUsageType.CONFIG, service, "Footer.Logo", true).Save();
 
             ExternalResourceUsageCollection usages = new R(_Core, res.IDExternalResource).Usages;
             ExternalResourceUsage found = await usages.FindItemAsync(ISObjectTypeEnum.COMMSERVICE, service.UniqueID, "Header", "Logo", "https://v.com/logo.png", Script, R.EnumUsageType.CONFIG, Full);
