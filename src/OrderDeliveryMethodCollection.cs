@@ -23,9 +23,8 @@ namespace Quaretix.InShop.BusinessLayer
         #region Methodes
         internal override BaseModule Get_Module()
         {
-            // This returns the PaymentMethod module of Orders, not a delivery module; the item
-            // type is decided by this module.
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            // The module the delivery methods themselves load and save through.
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
         #endregion
 
@@ -78,7 +77,7 @@ namespace Quaretix.InShop.BusinessLayer
         #region Methodes
         internal override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
 
 

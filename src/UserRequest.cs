@@ -600,9 +600,12 @@ namespace Quaretix.InShop.BusinessLayer
             internal set
             {
                 // Assigning null is ignored, so this setter can never clear the link; only a
-                // non-null value replaces ISObject.
+                // non-null value replaces ISObject and the cached base object.
                 if (value != null)
+                {
                     ISObject = value.ISObject;
+                    _ISObjectBase = value;
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Reflection;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
@@ -218,9 +219,12 @@ namespace Quaretix.InShop.BusinessLayer
 
     public UserRequestAssignation(BusinessCore inBusinessCore, PropertyInfo[] propertyInfos,  BaseBusinessObject[] KeyObjects
       ,EnumAssignationType assignationType)
-      : base(inBusinessCore, propertyInfos, KeyObjects)
+      : base(inBusinessCore)
     {
-      // The type is set after the base constructor, which has already done its lookup.
+      // The assignation type is part of the key, as in the constructor below, so another role of
+      // the same manager on the request is not loaded in its place.
+      LoadByForeignKeys(propertyInfos.Select(p => p.Name).Concat(new[] { "intAssignationType" }).ToArray(),
+        KeyObjects.Cast<object>().Concat(new object[] { (short) assignationType }).ToArray());
       _Attributes.AssignationType = (short) assignationType;
     }
 

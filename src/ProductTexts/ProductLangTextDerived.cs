@@ -261,7 +261,7 @@ namespace Quaretix.InShop.BusinessLayer.ProductTexts
         internal ProductLangTextDerived(BusinessCore inBusinessCore, ProductBase inProductBase, Language inLanguage, ProductTextVariant inVariant, EnumProductTextDerivate inDerivateType, EnumProductTextField inTextField, bool CreateNewIfNotExists)
             : base(inBusinessCore)
         {
-            if (inProductBase == null || inLanguage == null)
+            if (inProductBase == null || inLanguage == null || inVariant == null)
                 throw new ENullObject();
 
             // A lookup is only attempted when every key is set. If any key is unset, no record can

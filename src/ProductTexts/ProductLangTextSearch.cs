@@ -225,15 +225,15 @@ namespace Quaretix.InShop.BusinessLayer.ProductTexts
         {
             set
             {
-                // The value is stored as given. The result of String.Concat in the loop is
-                // discarded, so neither splitting nor trimming changes sTmp.
+                // The items of the comma-separated list are stored trimmed.
                 string sTmp = value;
                 if (!String.IsNullOrEmpty(value))
                 {
                     string[] splitTmp = sTmp.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    sTmp = String.Empty;
                     foreach (string sItem in splitTmp)
                     {
-					    String.Concat(sTmp, ",", sItem.Trim());
+					    sTmp = sTmp.Length == 0 ? sItem.Trim() : String.Concat(sTmp, ",", sItem.Trim());
                     }                    
                 }
                 _Attributes.Keywords = SetAttrribute<string>(ref _Attributes.Keywords, sTmp, "Keywords");
